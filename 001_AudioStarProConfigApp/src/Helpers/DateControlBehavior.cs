@@ -1,0 +1,52 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace AudioStarProConfigApp.Helpers
+{
+    public class DateControlBehavior
+    {
+        public static readonly DependencyProperty CalendarCloseCommandProperty =
+            DependencyProperty.RegisterAttached("CalendarCloseCommand", typeof(ICommand), typeof(DateControlBehavior),
+            new PropertyMetadata(null, OnCalendarClosed));
+
+        public static ICommand GetCalendarCloseCommand(DependencyObject obj)
+        {
+            return (ICommand)obj.GetValue(CalendarCloseCommandProperty);
+        }
+
+        public static void SetCalendarCloseCommand(DependencyObject obj, ICommand value)
+        {
+            obj.SetValue(CalendarCloseCommandProperty, value);
+        }
+
+        /// <summary>
+        /// A non-null command subscribes to CalendarClosed and null unsubscribes; targets other
+        /// than DatePicker are ignored.
+        /// </summary>
+        static void OnCalendarClosed(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if (d is DatePicker datePicker)
+            {
+                if (e.NewValue != null)
+                    datePicker.CalendarClosed += datePicker_CalendarClosed;
+                else
+                    datePicker.CalendarClosed -= datePicker_CalendarClosed;
+            }
+        }
+
+        static void datePicker_CalendarClosed(object sender, RoutedEventArgs e)
+        {
+            var uiElement = sender as DependencyObject;
+            // The command is read when the calendar closes, so replacing it needs no
+            // resubscription. The RoutedEventArgs become its parameter.
+            var command = GetCalendarCloseCommand(uiElement);
+            command?.Execute(e);
+        }
+
+        public DateControlBehavior()
+        {
+            
+        }
+    }
+}

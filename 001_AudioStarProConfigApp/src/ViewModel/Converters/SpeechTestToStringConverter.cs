@@ -1,0 +1,36 @@
+using Ixtador.Wpf;
+
+using ShelbyConfigData;
+using System.Collections.Generic;
+
+namespace AudioStarProConfigApp.ViewModel.Converters
+{
+    /// <summary>
+    /// Converts SpeechTestType2 values to display text. All lookup behaviour comes from
+    /// MappedConversion; this type only fixes the key and value types.
+    /// </summary>
+    class SpeechTestToStringConverter : MappedConversion<SpeechTestType2, string>
+    {
+    }
+
+    // Makes support class for the adjoining converter.
+    public class SpeechTestToStringItem : MappedConversion<SpeechTestType2, string>.ItemType< SpeechTestType2, string>
+    {
+        /// <summary>
+        /// Public setters let each entry be filled in after the parameterless constructor runs.
+        /// </summary>
+        public override SpeechTestType2 Key { get; set; }
+        public override string Value { get; set; }
+
+        // added a default constructor, because it's required for serialization purpose.
+        public SpeechTestToStringItem() { }
+    }
+
+    // Support class for the adjoining converter. This has to be here.  Can't
+    // put it in the Generic MappedConversion<K,V>.cs file.
+    public class SpeechTestToStringMap : List<SpeechTestToStringItem>
+    {
+        // Empty constructor that has to be here because how this class is
+        // instantiated when it is set up as the information for the converter.
+    }
+}
