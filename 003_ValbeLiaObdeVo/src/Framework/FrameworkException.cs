@@ -1,0 +1,24 @@
+using System;
+
+namespace ValbeLia.ObdeVo.Framework
+{
+    /// <summary>
+    /// A failure of the framework, with a message for the user and an optional description of
+    /// what was being handled.
+    /// </summary>
+    public class FrameworkException : Exception
+    {
+        public FrameworkException(string message)
+            : base(message)
+        {
+        }
+
+        public FrameworkException(string message, string description)
+            : base(message)
+        {
+            Description = description;
+        }
+
+        public string Description { get; }
+    }
+}
