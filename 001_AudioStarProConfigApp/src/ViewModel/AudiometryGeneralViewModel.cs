@@ -165,7 +165,7 @@ namespace AudioStarProConfigApp.ViewModel
         /// The configuration is fetched on every access, so after a reload the new configuration
         /// object is used.
         /// </summary>
-        private static IxtadorAudConfiguration ActiveConfig => AppSupport.Instance.ActiveConfig;
+        private static GsiAudConfiguration ActiveConfig => AppSupport.Instance.ActiveConfig;
 
         public bool IsAsp { get; private set; }
 

@@ -15,6 +15,7 @@ using GalaSoft.MvvmLight.Threading;
 using GsiConfigurationResources.Properties;
 using NLog;
 using ShelbyConfigData;
+using InputType = ShelbyConfigData.InputType;
 
 namespace AudioStarProConfigApp.ViewModel
 {

@@ -15,6 +15,7 @@ using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
 using NLog;
 using ShelbyConfigData;
+using InputType = ShelbyConfigData.InputType;
 
 #pragma warning disable IDE1006
 

@@ -105,8 +105,8 @@ namespace AudioStarProConfigApp.ViewModel
         /// <summary>
         /// Favourites and external CDs are read from Config and written to ActiveConfig.
         /// </summary>
-        private static IxtadorAudConfiguration Config => AppSupport.Instance.Config;
-        private static IxtadorAudConfiguration ActiveConfig => AppSupport.Instance.ActiveConfig;
+        private static GsiAudConfiguration Config => AppSupport.Instance.Config;
+        private static GsiAudConfiguration ActiveConfig => AppSupport.Instance.ActiveConfig;
 
         public ObservableCollection<string> InternalWordLists
         {
