@@ -62,6 +62,7 @@ namespace ValbeLia.ObdeVo.Repositories
 
             public override void Close()
             {
+                Flush();
                 cryptoStream.FlushFinalBlock();
                 base.Close();
             }

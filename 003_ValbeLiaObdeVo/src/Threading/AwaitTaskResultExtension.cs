@@ -39,7 +39,10 @@ namespace ValbeLia.ObdeVo.Threading
         {
             try
             {
-                task.Wait(timeout);
+                if (!task.Wait(timeout))
+                {
+                    throw new TimeoutException();
+                }
                 return task.Result;
             }
             catch (AggregateException ae)
@@ -53,7 +56,10 @@ namespace ValbeLia.ObdeVo.Threading
         {
             try
             {
-                task.Wait(millisecondsTimeout);
+                if (!task.Wait(millisecondsTimeout))
+                {
+                    throw new TimeoutException();
+                }
                 return task.Result;
             }
             catch (AggregateException ae)
@@ -67,7 +73,10 @@ namespace ValbeLia.ObdeVo.Threading
         {
             try
             {
-                task.Wait(millisecondsTimeout, cancellationToken);
+                if (!task.Wait(millisecondsTimeout, cancellationToken))
+                {
+                    throw new TimeoutException();
+                }
                 return task.Result;
             }
             catch (AggregateException ae)
