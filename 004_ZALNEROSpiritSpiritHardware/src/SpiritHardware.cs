@@ -198,9 +198,9 @@ namespace ZALNERO.Spirit.SpiritHardware
                 {
                     try
                     {
-                        // dratelioCommunication is only created for Dratelio pids. Any exception in
-                        // this block, including a null reference for other companies, goes to the
-                        // catch and disconnects.
+                        // dratelioCommunication is only created for Dratelio pids. TryDratelioConnect
+                        // is a null-safe extension that returns true for other companies. Any
+                        // exception in this block goes to the catch and disconnects.
                         if (!this.dratelioCommunication.TryDratelioConnect())
                         {
                             return this.DoDisconnect();

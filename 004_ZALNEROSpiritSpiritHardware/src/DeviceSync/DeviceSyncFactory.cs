@@ -20,7 +20,7 @@ namespace ZALNERO.Spirit.SpiritHardware.DeviceSync
         public DeviceSyncFactory(Company company)
         {
             this.company = company;
-            if (company == Company.Siemens)
+            if (company == Company.Evrovex)
             {
                 disconnectedDeviceSync = new DisconnectedDeviceSync();
             }
@@ -47,7 +47,7 @@ namespace ZALNERO.Spirit.SpiritHardware.DeviceSync
             // null target.
             var sync = hardware.SafeGetInterface<IDeviceSync>();
             if (hardware == null || sync == null) return disconnectedDeviceSync;
-            if (company != Company.Siemens) return sync;
+            if (company != Company.Evrovex) return sync;
             // The device is treated as Siemens-capable only if it reports NewPatient with overload
             // 1. A missing support interface counts as not capable.
             var isSiemens = hardware.SafeGetInterface<ISupportRequest>()?.HasMethod<IPatientList>(nameof(IPatientList.NewPatient), 1) ?? false;
