@@ -15,7 +15,7 @@ namespace Stubs.Instrument
     /// <summary>
     /// The attached instrument: its master object and the interfaces it answers.
     /// </summary>
-    public class FolderInstrument : IMasterInterface, IGeneralHardware, IRealTimeClock, IPlatformSettings
+    public partial class FolderInstrument : IMasterInterface, IGeneralHardware, IRealTimeClock, IPlatformSettings
     {
         public const string FolderSetting = "SPIRIT_INSTRUMENT_DIR";
 
