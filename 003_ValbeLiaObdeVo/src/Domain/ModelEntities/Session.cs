@@ -213,6 +213,9 @@ namespace ValbeLia.ObdeVo.Domain.ModelEntities
                             this.sessionInfos.Add(this.sessionInfosProperty.Value[1]);
                             this.sessionInfos.Add(generalSessionInfo);
                             this.sessionInfos.Add(clinicalSessionInfo);
+                            // The property holds the same infos, so SessionInfos and Serialize see the copies.
+                            this.sessionInfosProperty.Value.Clear();
+                            this.sessionInfosProperty.Value.AddRange(this.sessionInfos);
                             }
             else
                             {
@@ -440,10 +443,12 @@ namespace ValbeLia.ObdeVo.Domain.ModelEntities
 
             set
                 {
-                // The list object is kept and refilled, so the property keeps the same instance; a
-                // null value throws from AddRange after the list has already been cleared.
+                // The list object is kept and refilled, so the property keeps the same instance; the
+                // value is copied first, so assigning the session's own list keeps its fields, and a
+                // null value throws before the list is cleared.
+                var fields = new List<UserDefinedFieldData>(value);
                 this.userDefinedFieldsProperty.Value.Clear();
-                this.userDefinedFieldsProperty.Value.AddRange(value);
+                this.userDefinedFieldsProperty.Value.AddRange(fields);
                 }
             }
 
@@ -654,10 +659,10 @@ public void AddHistoricalTest(Test testToAdd)
 
     tests.Add(testToAdd);
     // Historical tests bypass the IsEditable check; the tests property is opened just long enough
-    // to store the new list, then left read-only whatever it was before.
+    // to store the new list, then left as editable as the session is.
     this.testsProperty.IsEditable = true;
     UpdateTestsProperty();
-    this.testsProperty.IsEditable = false;
+    this.testsProperty.IsEditable = this.IsEditable;
 
     SessionUpdateComplete?.Invoke();
 }
@@ -676,7 +681,7 @@ public void AddHistoricalTests(IEnumerable<Test> testsToAdd)
         tests.Add(t);
     this.testsProperty.IsEditable = true;
     UpdateTestsProperty();
-    this.testsProperty.IsEditable = false;
+    this.testsProperty.IsEditable = this.IsEditable;
 }
 public void AddHistoricalSessionInfos(Session historicalSession)
 {

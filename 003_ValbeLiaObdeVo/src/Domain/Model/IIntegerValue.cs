@@ -1,0 +1,7 @@
+namespace ValbeLia.ObdeVo.Domain.Model
+{
+    public interface IIntegerValue
+    {
+        int Value { get; set; }
+    }
+}
