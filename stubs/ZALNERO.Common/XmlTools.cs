@@ -24,6 +24,13 @@ namespace ZALNERO.Common.XmlTools
                        : (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
         }
 
+        public static XmlDocument Load(string path)
+        {
+            var document = new XmlDocument();
+            document.Load(path);
+            return document;
+        }
+
         public static XmlNodeList SelectNodes(XmlNode node, string xpath)
         {
             return node.SelectNodes(xpath);

@@ -12,9 +12,9 @@ using ConfigBase.Interface;
 using ConfigBase.Logging;
 using ConfigBase.Model;
 using ValbeLia.AudiometryPrivateInterface;
-using IA.Common.GeneralHardware;
-using IA.Common.GeneralHardware.Auxiliary;
-using IA.Common.StandardCommunication;
+using ZALNERO.Common.GeneralHardware;
+using ZALNERO.Common.GeneralHardware.Auxiliary;
+using ZALNERO.Common.StandardCommunication;
 using ZALNERO.Spirit.SpiritHardware;
 using NLog;
 using Ixtador.Spirit.ClinicInformation.Interface;
@@ -30,7 +30,7 @@ namespace ConfigBase.Device
 	{
 		private const string PrivateServerUrl = "net.pipe://localhost/IxtadorInstrumentService/PrivateServer";
 		protected const int InstrumentServiceDefaultTimeout = 30;
-		private static readonly Logger log = IxtadorLogger.Instance.GetLogger(typeof (DeviceConnectionBase));
+		private static readonly Logger log = GsiLogger.Instance.GetLogger(typeof (DeviceConnectionBase));
 		/// <summary>
 		/// Static, so every connection in the process shares one lock around hardware acquisition
 		/// and mode changes, not just this instance.
@@ -355,7 +355,7 @@ namespace ConfigBase.Device
             return result.isAuthorized;
         }
 
-		public virtual void SetLanguageSettings(IxtadorCultureInfo cultureInfo, bool setHiddenFile)
+		public virtual void SetLanguageSettings(GsiCultureInfo cultureInfo, bool setHiddenFile)
 		{
 		    log.Info("SetLanguageSettings");
             OperateOnInterface<IFileHandler>(fh =>
@@ -412,10 +412,10 @@ namespace ConfigBase.Device
 		/// A hide file takes precedence over a setting file. A missing or unparseable extension
 		/// leaves the English (US) default.
 		/// </summary>
-		public virtual IxtadorCultureInfo GetLanguageSettings()
+		public virtual GsiCultureInfo GetLanguageSettings()
 		{
 		    log.Info("GetLanguageSettings");
-            var cultureInfo = IxtadorCultureInfo.EnglishUs;
+            var cultureInfo = GsiCultureInfo.EnglishUs;
 
 			OperateOnInterface<IFileHandler>(fh =>
 			{
@@ -431,7 +431,7 @@ namespace ConfigBase.Device
 			            // The LCID is taken from the file extension, so "LanguageHide.1033" gives
 			            // 1033.
 			            var lang = Path.GetExtension(lcidLanguageHideFilePath).Replace(".", "");
-			            cultureInfo = IxtadorCultureInfo.Get(int.Parse(lang,CultureInfo.InvariantCulture), true);
+			            cultureInfo = GsiCultureInfo.Get(int.Parse(lang,CultureInfo.InvariantCulture), true);
 			        }
 			        catch
 			        {
@@ -444,7 +444,7 @@ namespace ConfigBase.Device
 				    try
 				    {
 				        var lang = Path.GetExtension(lcidLanguageSettingFilePath).Replace(".", "");
-				        cultureInfo = IxtadorCultureInfo.Get(int.Parse(lang, CultureInfo.InvariantCulture),false);
+				        cultureInfo = GsiCultureInfo.Get(int.Parse(lang, CultureInfo.InvariantCulture),false);
 				    }
 				    catch
 				    {

@@ -11,8 +11,8 @@ namespace ConfigBase.Device
 	/// </summary>
 	public interface IDeviceConnection : IDisposable
 	{
-		void SetLanguageSettings(IxtadorCultureInfo cultureInfo, bool setHiddenFile);
-		IxtadorCultureInfo GetLanguageSettings();
+		void SetLanguageSettings(GsiCultureInfo cultureInfo, bool setHiddenFile);
+		GsiCultureInfo GetLanguageSettings();
 
 		void SetDateAndTime(DateTime dateAndTime);
 		DateTime? GetDateAndTime();

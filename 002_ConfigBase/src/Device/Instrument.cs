@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using ConfigBase.Logging;
-using ICSCommon = IA.Common.XmlTools.XmlHelper;
+using ICSCommon = ZALNERO.Common.XmlTools.XmlHelper;
 using NLog;
 using ShelbyConfigData;
 

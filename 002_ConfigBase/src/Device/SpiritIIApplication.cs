@@ -1,7 +1,7 @@
 using System;
 using ConfigBase.Logging;
-using IA.Common.GeneralHardware.Auxiliary;
-using IA.Common.XmlTools;
+using ZALNERO.Common.GeneralHardware.Auxiliary;
+using ZALNERO.Common.XmlTools;
 using NLog;
 using System.IO;
 using System.Xml;
@@ -27,7 +27,7 @@ namespace ConfigBase.Device
             try
             {
                 // this will open CurrentApplication.txt on Spirit II device
-                currentApplicationPath = System.IO.Path.GetDirectoryName(GetApplications(fh).CurrentApplication);
+                currentApplicationPath = System.IO.Path.GetDirectoryName(GetApplications(fh).CurrentApplication) ?? currentApplicationPath;
             }
             catch (Exception ex)
             {
@@ -54,7 +54,7 @@ namespace ConfigBase.Device
                     string appFilePath = Path.Combine(base_path, ApplicationsFile);
                     byte[] dataFile = fh.GetFile(appFilePath);
                     // An empty or missing file gives an object with a null CurrentApplication;
-                    // GetDirectoryName(null) then returns null.
+                    // GetCurrentApplicationPath then keeps its last path.
                     if (dataFile == null || dataFile.Length == 0)
                     {
                         log.Warn("Unable to read current application from application file");

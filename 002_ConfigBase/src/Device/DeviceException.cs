@@ -1,0 +1,18 @@
+using System;
+
+namespace ConfigBase.Device
+{
+    /// <summary>
+    /// A failure of the instrument or of the connection to it.
+    /// </summary>
+    public class DeviceException : Exception
+    {
+        public DeviceException(string message) : base(message)
+        {
+        }
+
+        public DeviceException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+    }
+}
