@@ -8,6 +8,7 @@ namespace Stubs.Instrument
 
     using ZALNERO.Common.GeneralHardware;
     using ZALNERO.Common.GeneralHardware.Auxiliary;
+    using ZALNERO.Common.GeneralHardware.DeviceSync;
     using ZALNERO.Common.InterfaceRemoteControl;
 
     using PcControlMode = ZALNERO.Common.InterfaceRemoteControl.PcControlMode;
@@ -101,11 +102,12 @@ namespace Stubs.Instrument
         }
 
         /// <summary>
-        /// The file handler for IFileHandler, this object for the interfaces it implements, else null.
+        /// The file handler for IFileHandler, the device sync (or null) for IDeviceSync, this object
+        /// for the interfaces it implements, else null.
         /// </summary>
         public T GetInterface<T>()
         {
-            var answer = typeof(T) == typeof(IFileHandler) ? this.fileHandler : (object)this;
+            var answer = typeof(T) == typeof(IFileHandler) ? this.fileHandler : typeof(T) == typeof(IDeviceSync) ? this.GetDeviceSync() : (object)this;
             return answer is T ? (T)answer : default(T);
         }
 

@@ -287,8 +287,8 @@ namespace ZALNERO.Spirit.SpiritHardware.DeviceSync
                     //copy last
                     for (var i = row; i < reflexCount; i++)
                     {
-                        // The inner loop restarts at col for every row, not at zero.
-                        for (var j = col; j < reflexMeasurementCount; j++)
+                        // The row of the last measurement goes on from col, the later rows from zero.
+                        for (var j = i == row ? col : 0; j < reflexMeasurementCount; j++)
                         {
                             // Re-selected each pass so each new placeholder goes after the
                             // previously inserted one, keeping the grid order.
