@@ -122,19 +122,19 @@ namespace Stubs.Instrument
         }
 
         /// <summary>
-        /// The instrument offers no measurements.
+        /// The instrument offers the wideband calibration measurement only.
         /// </summary>
         public T CreateMeasurement<T>()
         {
-            return default(T);
+            return this.CreateWidebandMeasurement<T>();
         }
 
         /// <summary>
-        /// The instrument has no measurement features.
+        /// The instrument's only measurement feature is WidebandImpedance.
         /// </summary>
         public bool GetFeatureSupported(string name)
         {
-            return false;
+            return this.GetWidebandFeatureSupported(name);
         }
 
         public bool IsEnabled(PlatformFeature feature)

@@ -91,5 +91,14 @@ namespace ZALNERO.Common.GeneralHardware.Impedance.Calibration
     /// </summary>
     public struct Point2D
     {
+        public Point2D(double x, double y)
+        {
+            this.X = x;
+            this.Y = y;
+        }
+
+        public double X { get; }
+
+        public double Y { get; }
     }
 }
