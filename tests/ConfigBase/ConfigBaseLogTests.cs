@@ -11,27 +11,18 @@ using Xunit;
 namespace Tests.ConfigBase
 {
     [Collection("Instrument")]
-    public class ConfigBaseLogTests : IDisposable
+    public class ConfigBaseLogTests : InstrumentFolderTest
     {
-        private readonly string savedSetting = Environment.GetEnvironmentVariable(FolderInstrument.FolderSetting);
-        private readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable(FolderInstrument.FolderSetting, this.savedSetting);
-            Directory.Delete(this.folder, true);
-        }
-
         [Fact]
         public void PcAndInstrumentLogFilesGoIntoOneZip()
         {
-            var pcLogs = Path.Combine(this.folder, "PC");
-            var instrumentLogs = Path.Combine(this.folder, "Instrument", "SD", "Logs");
+            var pcLogs = Path.Combine(this.Folder, "PC");
+            var instrumentLogs = Path.Combine(this.Folder, "Instrument", "SD", "Logs");
             Directory.CreateDirectory(pcLogs);
             Directory.CreateDirectory(instrumentLogs);
             File.WriteAllText(Path.Combine(pcLogs, "ASP.log"), "pc");
             File.WriteAllText(Path.Combine(instrumentLogs, "app.log"), "instrument");
-            Environment.SetEnvironmentVariable(FolderInstrument.FolderSetting, Path.Combine(this.folder, "Instrument"));
+            Environment.SetEnvironmentVariable(FolderInstrument.FolderSetting, Path.Combine(this.Folder, "Instrument"));
             GsiLogger.Instance.InitializeLogging(string.Empty, string.Empty, pcLogs);
             var zip = Path.Combine(pcLogs, "Logs.zip");
             var args = new MessageEventArgs { Successful = true };

@@ -18,23 +18,14 @@ namespace Tests.ConfigBase
     /// temporary instrument folder.
     /// </summary>
     [Collection("Instrument")]
-    public class DeviceConnectionBaseTests : IDisposable
+    public class DeviceConnectionBaseTests : InstrumentFolderTest
     {
-        private readonly string savedSetting = Environment.GetEnvironmentVariable(FolderInstrument.FolderSetting);
-        private readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         private readonly string user;
 
         public DeviceConnectionBaseTests()
         {
-            this.user = Path.Combine(this.folder, "SD", "User");
+            this.user = Path.Combine(this.Folder, "SD", "User");
             Directory.CreateDirectory(this.user);
-            Environment.SetEnvironmentVariable(FolderInstrument.FolderSetting, this.folder);
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable(FolderInstrument.FolderSetting, this.savedSetting);
-            Directory.Delete(this.folder, true);
         }
 
         [Fact]
@@ -108,9 +99,9 @@ namespace Tests.ConfigBase
         [Fact]
         public void ExportFileNamesAndDeviceFilesComeFromTheFolder()
         {
-            Directory.CreateDirectory(Path.Combine(this.folder, "SD", "Logs"));
-            File.WriteAllText(Path.Combine(this.folder, "SD", "Logs", "app.log"), "log");
-            File.WriteAllText(Path.Combine(this.folder, "SD", "info.txt"), "info");
+            Directory.CreateDirectory(Path.Combine(this.Folder, "SD", "Logs"));
+            File.WriteAllText(Path.Combine(this.Folder, "SD", "Logs", "app.log"), "log");
+            File.WriteAllText(Path.Combine(this.Folder, "SD", "info.txt"), "info");
 
             using (var device = new Connection(new Handler(true), false))
             {

@@ -14,24 +14,13 @@ using RemoteMode = ZALNERO.Common.InterfaceRemoteControl.PcControlMode;
 namespace Tests.SpiritHardware
 {
     [Collection("Instrument")]
-    public class SpiritHardwareFactoryTests : IDisposable
+    public class SpiritHardwareFactoryTests : InstrumentFolderTest
     {
-        private const int AudioStarPro = 0x4008;
-        private readonly string savedSetting = Environment.GetEnvironmentVariable(FolderInstrument.FolderSetting);
-        private readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable(FolderInstrument.FolderSetting, this.savedSetting);
-            if (Directory.Exists(this.folder)) Directory.Delete(this.folder, true);
-        }
-
         [Fact]
         public void ConnectedInstrumentServesFilesClockAndControlMode()
         {
-            Directory.CreateDirectory(Path.Combine(this.folder, "SD", "APP"));
-            File.WriteAllText(Path.Combine(this.folder, "SD", "APP", "In.txt"), "in");
-            Environment.SetEnvironmentVariable(FolderInstrument.FolderSetting, this.folder);
+            Directory.CreateDirectory(Path.Combine(this.Folder, "SD", "APP"));
+            File.WriteAllText(Path.Combine(this.Folder, "SD", "APP", "In.txt"), "in");
             var hardware = SpiritHardwareFactory.CreateHardware(AudioStarPro);
 
             Assert.True(hardware.Connect(0));
@@ -42,7 +31,7 @@ namespace Tests.SpiritHardware
             var appData = files.GetFolderPath(DirectoryLocation.AppData);
             Assert.Equal("in", Encoding.UTF8.GetString(files.GetFile(appData + "In.txt")));
             files.SetFile(appData + "Back.txt", Encoding.UTF8.GetBytes("back"));
-            Assert.Equal("back", File.ReadAllText(Path.Combine(this.folder, "SD", "APP", "Back.txt")));
+            Assert.Equal("back", File.ReadAllText(Path.Combine(this.Folder, "SD", "APP", "Back.txt")));
 
             var clock = hardware.GetInterface<IRealTimeClock>();
             clock.DateTime = new DateTime(2001, 2, 3, 4, 5, 6);

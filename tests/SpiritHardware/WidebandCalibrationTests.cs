@@ -16,18 +16,10 @@ using ZALNERO.Spirit.SpiritHardware.WidebandCalibration;
 namespace Tests.SpiritHardware
 {
     [Collection("Instrument")]
-    public class WidebandCalibrationTests : IDisposable
+    public class WidebandCalibrationTests : InstrumentFolderTest
     {
         private const int Blocks = 1024;
         private const double SampleFrequency = 22050;
-        private readonly string savedSetting = Environment.GetEnvironmentVariable(FolderInstrument.FolderSetting);
-        private readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable(FolderInstrument.FolderSetting, this.savedSetting);
-            if (Directory.Exists(this.folder)) Directory.Delete(this.folder, true);
-        }
 
         [Fact]
         public void SynthesisedTubesGiveTheSourceBack()
@@ -102,7 +94,7 @@ namespace Tests.SpiritHardware
         public void SecondPacketForATubeIsRefused()
         {
             var instrument = this.Instrument(Responses(new Air(23, 0)));
-            var file = Path.Combine(this.folder, FolderInstrument.WidebandFolder, "Infant1.txt");
+            var file = Path.Combine(this.Folder, FolderInstrument.WidebandFolder, "Infant1.txt");
             File.AppendAllText(file, File.ReadAllText(file));
             var calibration = Connect();
 
@@ -124,7 +116,7 @@ namespace Tests.SpiritHardware
         /// </summary>
         private FolderInstrument Instrument(double[][] responses)
         {
-            var wideband = Directory.CreateDirectory(Path.Combine(this.folder, FolderInstrument.WidebandFolder)).FullName;
+            var wideband = Directory.CreateDirectory(Path.Combine(this.Folder, FolderInstrument.WidebandFolder)).FullName;
             for (var tube = 0; tube < responses.Length; tube++)
             {
                 var line = string.Join(" ", responses[tube].Select(value => ((float)value).ToString("R", CultureInfo.InvariantCulture))) + Environment.NewLine;
@@ -132,7 +124,6 @@ namespace Tests.SpiritHardware
                 File.WriteAllText(Path.Combine(wideband, $"Adult{tube + 1}.txt"), line);
             }
 
-            Environment.SetEnvironmentVariable(FolderInstrument.FolderSetting, this.folder);
             return FolderInstrument.Find();
         }
 

@@ -4,7 +4,7 @@ using Stubs.Instrument;
 using Xunit;
 using ZALNERO.Common.GeneralHardware;
 
-namespace Tests.SpiritHardware
+namespace Tests
 {
     /// <summary>
     /// Makes a temp instrument folder and points SPIRIT_INSTRUMENT_DIR at it while a test runs.
