@@ -16,7 +16,7 @@ namespace Stubs.Instrument
         /// <summary>
         /// The file, beside the instrument's file system, with one line per configuration update.
         /// </summary>
-        public const string ConfigurationUpdatedFile = "ConfigurationUpdated.txt";
+        private const string ConfigurationUpdatedFile = "ConfigurationUpdated.txt";
 
         /// <summary>
         /// Deletes each named folder under the root folder.

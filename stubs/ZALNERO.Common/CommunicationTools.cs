@@ -8,7 +8,7 @@ namespace ZALNERO.Common.CommunicationTools
     {
         public static TraceLogger CreateTraceLogger(string name, CommunicationHelper helper)
         {
-            return new TraceLogger(name, helper);
+            return new TraceLogger();
         }
     }
 
@@ -18,16 +18,6 @@ namespace ZALNERO.Common.CommunicationTools
     /// </summary>
     public class TraceLogger
     {
-        public TraceLogger(string name, CommunicationHelper helper)
-        {
-            this.Name = name;
-            this.Helper = helper;
-        }
-
-        public string Name { get; }
-
-        public CommunicationHelper Helper { get; }
-
         public bool EnableLogging { get; set; }
     }
 }

@@ -62,18 +62,12 @@ namespace ZALNERO.Common.StandardCommunication.Tools
     using ZALNERO.Common.StandardCommunication;
 
     /// <summary>
-    /// Pairs a link with the channel number a tool uses on it.
+    /// The link and the channel number a tool uses on it; the stand-in's tools keep neither.
     /// </summary>
     public class CommunicationHelper
     {
         public CommunicationHelper(int channel, IStandardCommunication communication)
         {
-            this.Channel = channel;
-            this.Communication = communication;
         }
-
-        public int Channel { get; }
-
-        public IStandardCommunication Communication { get; }
     }
 }

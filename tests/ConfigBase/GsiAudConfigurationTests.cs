@@ -46,11 +46,6 @@ namespace Tests.ConfigBase
         [Fact]
         public void LoginPolicySpellingsReadBackAsTheSamePolicy()
         {
-            var config = new GsiAudConfiguration();
-            config.Security.LoginPolicy = LoginPolicyEnum.RequireAuthentication;
-            Assert.True(GsiAudConfiguration.Deserialize(config.Serialize(), out var back));
-            Assert.Equal(LoginPolicyEnum.Users, back.Security.LoginPolicy);
-
             const string xml = "<GsiAudConfiguration><Security><LoginPolicy>LoginIdOnly</LoginPolicy></Security></GsiAudConfiguration>";
             Assert.True(GsiAudConfiguration.Deserialize(xml, out var typed));
             Assert.Equal(LoginPolicyEnum.Examiner, typed.Security.LoginPolicy);

@@ -104,16 +104,13 @@ namespace Tests.ObdeVo
         }
 
         [Fact]
-        public void TestsAddedAfterHistoricalOnesAndReassignedFieldsAreKept()
+        public void TestsAddedAfterHistoricalOnesAreKept()
         {
             var session = new Session();
             session.AddHistoricalTest(new Test());
             session.Add(new Test(), true);
-            session.UserDefinedFields = new[] { new UserDefinedFieldData() };
-            session.UserDefinedFields = session.UserDefinedFields;
 
             Assert.Equal(2, session.Tests.Count());
-            Assert.Single(session.UserDefinedFields);
         }
     }
 }

@@ -15,8 +15,14 @@ namespace Tests.ObdeVo
             var exception = Assert.Throws<FrameworkException>(() => new ViewService().View(path));
 
             Assert.Equal("Missing PDF viewer", exception.Message);
-            new ViewService().View("");
             File.Delete(path);
+        }
+
+        [Fact]
+        public void EmptyPathReturnsWithoutStartingAViewer()
+        {
+            // Starting a viewer here throws, as the test above shows.
+            Assert.Null(Record.Exception(() => new ViewService().View("")));
         }
     }
 }

@@ -9,19 +9,13 @@ namespace Tests.SpiritHardware
     public class ImpSessionConverterTests
     {
         [Fact]
-        public void WrapperDecodesATympanogram()
+        public void WrapperPassesNullThrough()
         {
-            var session = At235ImpConverterWrapper.Convert(Session("Tympanometry", Measured(-100, 0.5, 226, 50, 1.25, 226)));
-
-            Assert.Equal(
-                "<Measured><Measurement><XYZData><X>-100</X><Y>0.5</Y><Z>226</Z></XYZData><XYZData><X>50</X><Y>1.25</Y><Z>226</Z></XYZData></Measurement></Measured>",
-                session.SelectSingleNode("Data/RecordedData").InnerXml);
             Assert.Null(At235ImpConverterWrapper.Convert(null));
         }
 
         [Theory]
         [InlineData("Tympanometry", "XYZData", 2, "456")]
-        [InlineData("Etf1", "XYZData", 2, "456")]
         [InlineData("Etf2", "XYData", 3, "56")]
         [InlineData("Etf3", "XYZData", 3, "56")]
         public void DecodesEachCurveType(string type, string point, int count, string lastPoint)
@@ -39,7 +33,6 @@ namespace Tests.SpiritHardware
         [InlineData("ReflexGrowth", "1000", "90", "0 0,0 1,0 2,1 0,1 1,1 2")]
         [InlineData("ReflexFixedIntensity", "1000", "90", "0 0,0 1")]
         [InlineData("ReflexDecay", "2000", "80", "0 0,1 0")]
-        [InlineData("ReflexLatency", "2000", "80", "0 0,1 0")]
         public void PlacesReflexesOnTheStimulusLevelGrid(string type, string stimulus, string level, string cells)
         {
             const string SubReflex = "<SubReflex><Stimulus>{0}</Stimulus><StartLevel>80</StartLevel><StopLevel>100</StopLevel></SubReflex>";

@@ -7,12 +7,5 @@ namespace ConfigBase.Device
     /// </summary>
     public class DeviceException : Exception
     {
-        public DeviceException(string message) : base(message)
-        {
-        }
-
-        public DeviceException(string message, Exception innerException) : base(message, innerException)
-        {
-        }
     }
 }

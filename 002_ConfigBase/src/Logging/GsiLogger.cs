@@ -33,19 +33,14 @@ namespace ConfigBase.Logging
         }
 
         /// <summary>
-        /// Records the log folder. A configuration file, when given, is loaded. Otherwise, when
-        /// NLog has no configuration yet and a log file name is given, lines go to
-        /// logFileName.log in logDirectory; an empty name keeps the configuration in force.
+        /// Records the log folder. When NLog has no configuration yet and a log file name is given,
+        /// lines go to logFileName.log in logDirectory; an empty name keeps the configuration in force.
         /// </summary>
         public void InitializeLogging(string logFileName, string configFile, string logDirectory)
         {
             LogDirectory = logDirectory;
 
-            if (!string.IsNullOrEmpty(configFile))
-            {
-                LogManager.Configuration = new XmlLoggingConfiguration(configFile);
-            }
-            else if (!string.IsNullOrEmpty(logFileName) && LogManager.Configuration == null)
+            if (!string.IsNullOrEmpty(logFileName) && LogManager.Configuration == null)
             {
                 Directory.CreateDirectory(logDirectory);
                 var configuration = new LoggingConfiguration();

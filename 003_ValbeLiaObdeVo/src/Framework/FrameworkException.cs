@@ -3,8 +3,7 @@ using System;
 namespace ValbeLia.ObdeVo.Framework
 {
     /// <summary>
-    /// A failure of the framework, with a message for the user and an optional description of
-    /// what was being handled.
+    /// A failure of the framework, with a message for the user.
     /// </summary>
     public class FrameworkException : Exception
     {
@@ -16,9 +15,6 @@ namespace ValbeLia.ObdeVo.Framework
         public FrameworkException(string message, string description)
             : base(message)
         {
-            Description = description;
         }
-
-        public string Description { get; }
     }
 }

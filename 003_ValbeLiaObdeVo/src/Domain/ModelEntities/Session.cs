@@ -443,12 +443,10 @@ namespace ValbeLia.ObdeVo.Domain.ModelEntities
 
             set
                 {
-                // The list object is kept and refilled, so the property keeps the same instance; the
-                // value is copied first, so assigning the session's own list keeps its fields, and a
-                // null value throws before the list is cleared.
-                var fields = new List<UserDefinedFieldData>(value);
+                // The list object is kept and refilled, so the property keeps the same instance; a
+                // null value throws from AddRange after the list has already been cleared.
                 this.userDefinedFieldsProperty.Value.Clear();
-                this.userDefinedFieldsProperty.Value.AddRange(fields);
+                this.userDefinedFieldsProperty.Value.AddRange(value);
                 }
             }
 
