@@ -32,8 +32,8 @@ namespace AudioStarProConfigApp
 
             string className = "ASP";
             Helpers.AppSupport.Instance.IsAsp = true;
-            Helpers.AppSupport.Instance.IxtadorInstrument = (ushort)McdDotNET.Enums.Instrument.AudioStarProEx;
-            Helpers.AppSupport.Instance.IxtadorDeviceType = (ushort)McdDotNET.Enums.IxtadorDeviceType.AudioStarProEx;
+            Helpers.AppSupport.Instance.GsiInstrument = (ushort)McdDotNET.Enums.Instrument.AudioStarProEx;
+            Helpers.AppSupport.Instance.GsiDeviceType = (ushort)ConfigBase.Device.IxtadorDeviceType.AudioStarPro2;
 
             // Logging is set up before the logger below is requested.
             Helpers.AppSupport.Instance.ConfigureLogging(className);
@@ -45,7 +45,7 @@ namespace AudioStarProConfigApp
             if (arg["clearpassword"] != null)
                 Helpers.AppSupport.Instance.ClearPassword = true;
 
-            log = ConfigBase.Logging.IxtadorLogger.Instance.GetLogger(typeof(App));
+            log = ConfigBase.Logging.GsiLogger.Instance.GetLogger(typeof(App));
             // Culture comes from the saved LCID (default 1033) and applies to this UI thread only.
             Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(AudioStarProConfigApp.Properties.Settings.Default.DisplayLCID);
             GalaSoft.MvvmLight.Threading.DispatcherHelper.Initialize();
@@ -95,7 +95,7 @@ namespace AudioStarProConfigApp
         protected override void OnExit(ExitEventArgs e)
         {
             log.Info("-- Application ended --");
-            ConfigBase.Logging.IxtadorLogger.Instance.ShutdownLogger();
+            ConfigBase.Logging.GsiLogger.Instance.ShutdownLogger();
             base.OnExit(e);
         }
 

@@ -1,5 +1,5 @@
 // Stands in for the ZALNERO.Common.CommonTools libraries: feature toggles and the collection,
-// construction, exception, MVVM and date helpers that 004 uses.
+// construction, exception, MVVM and date helpers that 004 and 001 use.
 namespace ZALNERO.Common.CommonTools
 {
     using System.Configuration;
@@ -59,6 +59,17 @@ namespace ZALNERO.Common.CommonTools.CollectionTools
         public static bool AnyHasValue<T>(this IEnumerable<T> source, T value)
         {
             return source.Any(item => Equals(item, value));
+        }
+
+        /// <summary>
+        /// Adds each item to the collection in order.
+        /// </summary>
+        public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                collection.Add(item);
+            }
         }
     }
 }

@@ -18,7 +18,7 @@ using ConfigBase.Logging;
 using ConfigBase.Model;
 using GalaSoft.MvvmLight.Messaging;
 using GsiConfigurationResources.Properties;
-using IA.Common.GeneralHardware.Auxiliary;
+using ZALNERO.Common.GeneralHardware.Auxiliary;
 using AudioStarProConfigApp.Events.EventClasses;
 using Microsoft.Win32;
 using NLog;
@@ -476,7 +476,7 @@ namespace AudioStarProConfigApp.Helpers
 
             // Keep this after every write above, so the device is notified only once settings,
             // logo and word list are stored.
-            device.OperateOnInterface<Gsi.Spirit.ClinicInformation.Interface.INotify>(notify =>
+            device.OperateOnInterface<Ixtador.Spirit.ClinicInformation.Interface.INotify>(notify =>
 			{
 				// ReSharper disable once LocalizableElement
 				notify.NotifyConfigurationUpdated();

@@ -5,7 +5,7 @@ using System.Windows.Media;
 using AudioStarProConfigApp.Events.EventClasses;
 using AudioStarProConfigApp.ViewModel;
 using GalaSoft.MvvmLight.Messaging;
-using Configuration = IxtadorConfigurationResources.Properties.Resources;
+using Configuration = GsiConfigurationResources.Properties.Resources;
 
 namespace AudioStarProConfigApp.View
 {

@@ -12,8 +12,8 @@ using ConfigBase.Logging;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
-using IxtadorConfigurationResources;
-using IxtadorConfigurationResources.Properties;
+using GsiConfigurationResources;
+using GsiConfigurationResources.Properties;
 using NLog;
 using ShelbyConfigData;
 
@@ -26,7 +26,7 @@ namespace AudioStarProConfigApp.ViewModel
     /// </summary>
     public class AudiometryGeneralViewModel : ViewModelBase
     {
-        private static readonly Logger log = IxtadorLogger.Instance.GetLogger(typeof(AudiometryGeneralViewModel));
+        private static readonly Logger log = GsiLogger.Instance.GetLogger(typeof(AudiometryGeneralViewModel));
         private static bool useColoredSf = true;
         private static bool isNoSwitching = !earSwitchingAllowed;
         private ListBoxItem selectedListBoxItem;

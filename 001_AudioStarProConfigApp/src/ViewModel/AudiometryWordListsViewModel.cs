@@ -9,7 +9,7 @@ using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 using Ixtador.Spirit.ClinicInformation.Interface;
 using Ixtador.Wpf.Properties;
-using IA.Common.CommonTools.CollectionTools;
+using ZALNERO.Common.CommonTools.CollectionTools;
 using NLog;
 using ShelbyConfigData;
 using System;
@@ -433,7 +433,7 @@ namespace AudioStarProConfigApp.ViewModel
             if (SelectedInternalWordLists.Count > 0)
             {
                 log.Info("Delete internal word list");
-                if (System.Windows.MessageBox.Show(IxtadorConfigurationResources.Properties.Resources.DeleteInternalWordList, Ixtador.Wpf.Properties.Resources.Warning,
+                if (System.Windows.MessageBox.Show(GsiConfigurationResources.Properties.Resources.DeleteInternalWordList, Ixtador.Wpf.Properties.Resources.Warning,
                     System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Warning) == System.Windows.MessageBoxResult.No)
                 {
                     return;
@@ -469,14 +469,14 @@ namespace AudioStarProConfigApp.ViewModel
                                     {
                                         AppSupport.Instance.CompletionEventArgs = new MessageEventArgs
                                         {
-                                            Message = IxtadorConfigurationResources.Properties.Resources.InstrumentAccessDenied,
+                                            Message = GsiConfigurationResources.Properties.Resources.InstrumentAccessDenied,
                                             Successful = false,
                                             ShowMessage = true
                                         };
                                         log.Info("OnDeleteSelectedInternalWordlistsCommand(): Instrument access denied.");
                                         completionEventArgs = new MessageEventArgs
                                         {
-                                            Message = IxtadorConfigurationResources.Properties.Resources.InstrumentAccessDenied,
+                                            Message = GsiConfigurationResources.Properties.Resources.InstrumentAccessDenied,
                                             Successful = true,
                                             ShowMessage = true
                                         };
@@ -485,7 +485,7 @@ namespace AudioStarProConfigApp.ViewModel
                                     {
                                         completionEventArgs = new MessageEventArgs
                                         {
-                                            Message = IxtadorConfigurationResources.Properties.Resources.CouldNotConnectPhrase,
+                                            Message = GsiConfigurationResources.Properties.Resources.CouldNotConnectPhrase,
                                             Successful = false,
                                             ShowMessage = true
                                         };
@@ -549,7 +549,7 @@ namespace AudioStarProConfigApp.ViewModel
             if (string.IsNullOrEmpty(SelectedExternalWordList))
                 return;
 
-            if (System.Windows.MessageBox.Show(IxtadorConfigurationResources.Properties.Resources.DeleteSelectedCD, IxtadorConfigurationResources.Properties.Resources.Configuration, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question) == System.Windows.MessageBoxResult.Yes)
+            if (System.Windows.MessageBox.Show(GsiConfigurationResources.Properties.Resources.DeleteSelectedCD, GsiConfigurationResources.Properties.Resources.Configuration, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question) == System.Windows.MessageBoxResult.Yes)
             {
                 // The entry is removed by index, not by name. The index must still match the
                 // selected entry.
@@ -703,7 +703,7 @@ namespace AudioStarProConfigApp.ViewModel
         private void OnClearListCommand()
         {
             log.Info("OnClearListCommand method");
-            if (System.Windows.MessageBox.Show(IxtadorConfigurationResources.Properties.Resources.ClearWordListFavorites, Ixtador.Wpf.Properties.Resources.Warning, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Warning) == System.Windows.MessageBoxResult.No)
+            if (System.Windows.MessageBox.Show(GsiConfigurationResources.Properties.Resources.ClearWordListFavorites, Ixtador.Wpf.Properties.Resources.Warning, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Warning) == System.Windows.MessageBoxResult.No)
             {
                 return;
             }
@@ -798,7 +798,7 @@ namespace AudioStarProConfigApp.ViewModel
             Initialize();
         }
 
-        private static readonly Logger log = IxtadorLogger.Instance.GetLogger(typeof(AudiometryWordListsViewModel));
+        private static readonly Logger log = GsiLogger.Instance.GetLogger(typeof(AudiometryWordListsViewModel));
 
         private void Initialize()
         {

@@ -5,7 +5,7 @@ using System.Windows.Input;
 using ConfigBase.Logging;
 using ConfigBase.Model;
 using GalaSoft.MvvmLight.Command;
-using Gsi.Wpf.Model;
+using Ixtador.Wpf.Model;
 using NLog;
 
 using AudioStarProConfigApp.View;

@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
-using IxtadorConfigurationResources.Properties;
+using GsiConfigurationResources.Properties;
 using Microsoft.Win32;
 using NLog;
-using AudioStar = AudioStarProConfigApp.PresetFileXmlTypes.v_2_x;
 using ConfigBase.Logging;
 using ConfigBase.Device;
 using ConfigBase.Events;
@@ -34,7 +33,7 @@ namespace AudioStarProConfigApp.ViewModel
         static LogViewModel()
         {
             // Entries from this class are logged under the MainViewModel logger name.
-            log = IxtadorLogger.Instance.GetLogger(typeof(MainViewModel));
+            log = GsiLogger.Instance.GetLogger(typeof(MainViewModel));
             // This is the static constructor, so it logs once per application domain, not once per
             // view.
             log.Info("Log view model constructor");

@@ -1,5 +1,5 @@
 using GalaSoft.MvvmLight;
-using IxtadorConfigurationResources.Properties;
+using GsiConfigurationResources.Properties;
 using System.Windows;
 
 namespace AudioStarProConfigApp.ViewModel

@@ -85,7 +85,7 @@ namespace ConfigBase.Device
 	    /// unless that file comes back as an empty array, in which case the application folder is
 	    /// used; a null result keeps the root path.
 	    /// </summary>
-	    private static string GetPathToUserSettings(IFileHandler fh, string baseFileName)
+	    protected static string GetPathToUserSettings(IFileHandler fh, string baseFileName)
 	    {
 	        if (fh == null)
 	            return string.Empty;

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using IxtadorConfigurationResources.Properties;
+using GsiConfigurationResources.Properties;
 using ShelbyConfigData;
 
 namespace AudioStarProConfigApp.ViewModel.Converters
