@@ -109,20 +109,14 @@ namespace AudioStarProConfigApp.Helpers
 		}
 
 	/// <summary>
-	/// Initialize Defaults.
-	/// Set routed events for the Unit list
+	/// Sets IsDirty on any change of the configuration held in ActiveConfig.
+	/// Called after each replacement of ActiveConfig.
 	/// </summary>
-		private void InitDefaults()
+		private void WatchActiveConfig()
 		{
-			// LCID 1033 (en-US) is the device language until ReadConfigFromDevice supplies
-			// another.
-			SelectedDeviceCulture = new GsiCultureInfo(1033, false);
-			// load up default config
 		    if (ActiveConfig != null)
 		    {
-		        // Handlers attach to the objects held at this moment. A configuration later
-		        // assigned to ActiveConfig carries none of them unless this method runs again,
-		        // which happens only through LoadDefaultConfig.
+		        // Handlers attach to the objects held at this moment.
 		        ActiveConfig.PropertyChanged += property_PropertyChanged;
 
                 ///////////////////////////
@@ -169,6 +163,19 @@ namespace AudioStarProConfigApp.Helpers
                 // Security
                 ActiveConfig.Security.PropertyChanged += property_PropertyChanged;
             }
+		}
+
+	/// <summary>
+	/// Initialize Defaults.
+	/// Set routed events for the Unit list
+	/// </summary>
+		private void InitDefaults()
+		{
+			// LCID 1033 (en-US) is the device language until ReadConfigFromDevice supplies
+			// another.
+			SelectedDeviceCulture = new GsiCultureInfo(1033, false);
+			// load up default config
+			WatchActiveConfig();
 
 			// logo
             if (Config != null)
@@ -528,6 +535,7 @@ namespace AudioStarProConfigApp.Helpers
 				// Read AudioStar Pro configuration
 				success = GsiAudConfiguration.Deserialize(xmlUser.OuterXml, out config);
 				success = GsiAudConfiguration.Deserialize(xmlUser.OuterXml, out var activeConfig);
+				GsiAudConfiguration.Deserialize(xmlUser.OuterXml, out var original);
 
 				if (!success)
 				{
@@ -544,7 +552,9 @@ namespace AudioStarProConfigApp.Helpers
 
 				Instance.SelectedDeviceCulture = languageSetting;
 				Instance.Config = config;
+				Instance.ConfigOriginal = original;
 				Instance.ActiveConfig = activeConfig;
+				Instance.WatchActiveConfig();
 				SendReloadConfig(reloadAll: true);
 			});
 
@@ -601,11 +611,13 @@ namespace AudioStarProConfigApp.Helpers
 			GsiAudConfiguration configuration;
 			GsiAudConfiguration.Deserialize(path, out configuration);
 			GsiAudConfiguration.Deserialize(path, out var activeConfiguration);
+			GsiAudConfiguration.Deserialize(path, out var original);
 
-			// Config and ConfigOriginal share one instance here; ActiveConfig is a separate copy.
+			// Config, ConfigOriginal and ActiveConfig are separate copies.
 			Instance.Config = configuration;
-			Instance.ConfigOriginal = configuration;
+			Instance.ConfigOriginal = original;
 			Instance.ActiveConfig = activeConfiguration;
+			Instance.WatchActiveConfig();
 
 			// Tell the system to reload all data
 			SendReloadConfig(reloadAll: true);
@@ -645,6 +657,7 @@ namespace AudioStarProConfigApp.Helpers
 
 			instance.Config = configuration;
 			Instance.ActiveConfig = activeConfiguration;
+			Instance.WatchActiveConfig();
 
 			Instance.ActiveInternalWordList.Clear();
 			// The active list is refilled from the device copy, so afterwards both hold the same
@@ -772,6 +785,7 @@ namespace AudioStarProConfigApp.Helpers
 
 				// ZipFilePassword is passed only when NoEncryption is false.
 				ZipHelper.CreateZipFile(dialog.FileName, files, Instance.NoEncryption ? null : ZipFilePassword);
+				Instance.IsDirty = false;
 
 			    // This is set only after the archive is written, so a failed write keeps the
 			    // previous name as the next dialog default.
@@ -880,9 +894,10 @@ namespace AudioStarProConfigApp.Helpers
 		    {
 		        GsiAudConfiguration.LoadFromFile(defaultConfigfile, out var config);
 		        GsiAudConfiguration.LoadFromFile(defaultConfigfile, out var activeConfig);
+		        GsiAudConfiguration.LoadFromFile(defaultConfigfile, out var originalConfig);
 
 		        Config = config;
-		        ConfigOriginal = config;
+		        ConfigOriginal = originalConfig;
 		        ActiveConfig = activeConfig;
             }
 		    else

@@ -39,9 +39,9 @@ namespace AudioStarProConfigApp.Helpers
         {
             var uiElement = sender as DependencyObject;
             // The command is read when the calendar closes, so replacing it needs no
-            // resubscription. The RoutedEventArgs become its parameter.
+            // resubscription. The DatePicker becomes its parameter.
             var command = GetCalendarCloseCommand(uiElement);
-            command?.Execute(e);
+            command?.Execute(sender);
         }
 
         public DateControlBehavior()

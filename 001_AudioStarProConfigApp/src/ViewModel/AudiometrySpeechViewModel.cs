@@ -322,7 +322,10 @@ namespace AudioStarProConfigApp.ViewModel
         }
 
         var off = value != -1 && string.Equals(AutoPlayWordLimits[value], Resources.Off, StringComparison.Ordinal);
-        WordLimitTextBox.Text = value == -1 ? string.Empty : AutoPlayWordLimits[value];
+        if (WordLimitTextBox != null)
+        {
+          WordLimitTextBox.Text = value == -1 ? string.Empty : AutoPlayWordLimits[value];
+        }
         SetButtonState(value, off);
       }
     }

@@ -477,7 +477,7 @@ namespace AudioStarProConfigApp.ViewModel
                                         completionEventArgs = new MessageEventArgs
                                         {
                                             Message = GsiConfigurationResources.Properties.Resources.InstrumentAccessDenied,
-                                            Successful = true,
+                                            Successful = false,
                                             ShowMessage = true
                                         };
                                     }
@@ -662,10 +662,10 @@ namespace AudioStarProConfigApp.ViewModel
         {
             log.Info("AddToFavorites method");
             var testType = GetTestValue(cd, test);
-            // A duplicate means the same CD, track and test argument. The entry is added as two
+            // A duplicate means the same CD, track and stored test type. The entry is added as two
             // separate objects, one to the screen list and one to ActiveConfig, so later edits to
             // one do not touch the other.
-            if (FavoriteWordLists.FirstOrDefault(n => n.CD == cd && n.WordList == track && n.Test.ToString() == test.ToString()) == null) // prevent duplicate entries
+            if (FavoriteWordLists.FirstOrDefault(n => n.CD == cd && n.WordList == track && n.Test == testType) == null) // prevent duplicate entries
             {
                 FavoriteWordLists.Add(new SpeechFavoriteTypeFavorite { CD = cd, WordList = track, Test = testType });
                 ActiveConfig.AudTestProtocol.SpeechSettings.WordListFavorites.Add(new SpeechFavoriteTypeFavorite { CD = cd, WordList = track, Test = testType });

@@ -565,7 +565,7 @@ namespace AudioStarProConfigApp.ViewModel
                             };
                             log.Info("OnApplyNow(): Instrument access denied.");
                             executionResult.Message = Resources.InstrumentAccessDenied;
-                            executionResult.Successful = true;
+                            executionResult.Successful = false;
                             return;
                         }
 
@@ -909,7 +909,7 @@ namespace AudioStarProConfigApp.ViewModel
 
         private void InitializeAuxIntercom()
         {
-            this.IsAssistantMonitorToggle = !Config.DeviceSettings.AssistantMonitorIsToggle;
+            this.IsAssistantMonitorToggle = Config.DeviceSettings.AssistantMonitorIsToggle;
         }
 
         private void InitializePatientResponse()

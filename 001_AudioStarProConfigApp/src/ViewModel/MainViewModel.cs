@@ -49,7 +49,7 @@ namespace AudioStarProConfigApp.ViewModel
         private ObservableObject activeContent;
         private const int DefaultDelayInMs = 1;
         private ProgressWithMessageViewModel progressWithMessageViewModel;
-        private bool isEnabled;
+        private bool isEnabled = true;
 
         public string Title
         {
@@ -407,7 +407,7 @@ namespace AudioStarProConfigApp.ViewModel
             
             // This is only reached when the root folder returned files. The early returns leave
             // ActiveInternalWordList unchanged.
-            AppSupport.Instance.ActiveInternalWordList = AppSupport.Instance.DeviceInternalWordList;
+            AppSupport.Instance.ActiveInternalWordList = new List<string>(AppSupport.Instance.DeviceInternalWordList);
         }
 
         /// <summary>
@@ -770,7 +770,7 @@ namespace AudioStarProConfigApp.ViewModel
             {
                 AppSupport.Instance.FileDialogLastUsedFolder = Path.GetDirectoryName(openFileDialog.FileName);
 
-                var unzippedEntryDictionary = ZipHelper.UnzipFile(openFileDialog.FileName, AppSupport.Instance.NoEncryption ? null: "<config-archive-password>");
+                var unzippedEntryDictionary = ZipHelper.UnzipFile(openFileDialog.FileName, AppSupport.Instance.NoEncryption ? null: AppSupport.ZipFilePassword);
 
                 var configFile = unzippedEntryDictionary.FirstOrDefault(x => x.Key == AppSupport.Instance.ZipConfigurationXmlFileName);
 
@@ -852,6 +852,7 @@ namespace AudioStarProConfigApp.ViewModel
                                 throw new InvalidDataException("Logo entry outside logo folder: " + logoFileName);
                             }
 
+                            Directory.CreateDirectory(AppSupport.Instance.logoTempFile);
                             var logoFilePath = AppSupport.Instance.logoTempFile + "\\" + logoFileName;
                             var reportLogoFilePath = AppSupport.Instance.logoTempFile + "\\" + reportLogoFileName;
 
@@ -992,8 +993,8 @@ namespace AudioStarProConfigApp.ViewModel
         /// <summary>
         /// Called from background device threads, so all work is marshalled to the UI thread, where
         /// the login dialog can be shown. Policies that need no password, and requirements with no
-        /// administrators, are granted at once with empty credentials. CurrentAuthorization is only
-        /// replaced after a successful login.
+        /// administrators, are granted at once with empty credentials. CurrentAuthorization is
+        /// replaced by every grant.
         /// </summary>
         public AuthorizationResult Authorize(AuthenticationInfo currentAuthenticationInfo, AuthorizationRequirements authorizationRequirements)
         {
@@ -1008,6 +1009,7 @@ namespace AudioStarProConfigApp.ViewModel
                     || authorizationRequirements.Admins.Count == 0)
                 {
                     ret = new AuthorizationResult(AuthenticationInfo.Empty, true, true);
+                    CurrentAuthorization = ret;
                     Title = AppSupport.Instance.Title;
 
                     Title = !AppSupport.Instance.FileName.Equals(string.Empty)
