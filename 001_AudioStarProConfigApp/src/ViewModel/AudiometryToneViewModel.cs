@@ -655,8 +655,13 @@ namespace AudioStarProConfigApp.ViewModel
 		{
 			log.Info("SetIsPulsed method");
 
-			IsPulsed = b;
-			IsSteady = !b;
+			// One flag per pair of signal and pulsing, so the page shows only the stored choice.
+			IsSteady = defaultSignal == ToneSignalType.Steady && !b;
+			IsPulsed = defaultSignal == ToneSignalType.Steady && b;
+			IsFm = defaultSignal == ToneSignalType.Fm && !b;
+			IsFmPulsed = defaultSignal == ToneSignalType.Fm && b;
+			IsPedNoise = defaultSignal == ToneSignalType.PEDNoise && !b;
+			IsPedNPulsed = defaultSignal == ToneSignalType.PEDNoise && b;
 		}
 
 		public bool IsFmPulsed
