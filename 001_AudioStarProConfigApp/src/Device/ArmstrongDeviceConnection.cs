@@ -25,7 +25,7 @@ namespace AudioStarProConfigApp.Device
         /// The external CD names, one a line, in the root folder. The internal word list skips
         /// root files whose name contains "external files".
         /// </summary>
-        public const string ExternalWordListFileName = "External Files.txt";
+        private const string ExternalWordListFileName = "External Files.txt";
 
         public ArmstrongDeviceConnection(IAuthorizationHandler authorizer, bool clearPassword)
             : base(authorizer, PcControlMode.Pc, true, AppSupport.Instance.GsiDeviceType, AppSupport.Instance.GsiInstrument, clearPassword)
@@ -49,7 +49,7 @@ namespace AudioStarProConfigApp.Device
             log.Info("UpdateDateTime method");
             var fileHandler = GetInterface<IFileHandler>();
             var settings = ReadSettings();
-            if (fileHandler == null || settings == null || !GsiAudConfiguration.Deserialize(settings.OuterXml, out var config))
+            if (settings == null || !GsiAudConfiguration.Deserialize(settings.OuterXml, out var config))
             {
                 return false;
             }

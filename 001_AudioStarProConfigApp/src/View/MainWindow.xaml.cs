@@ -51,7 +51,7 @@ namespace AudioStarProConfigApp.View
                 return;
             }
 
-            Settings.Default.LastWindowsState = WindowState;
+            Settings.Default.LastWindowsState = WindowState == WindowState.Minimized ? WindowState.Normal : WindowState;
             Settings.Default.Save();
         }
 

@@ -31,7 +31,6 @@ namespace ConfigBase.Controls
         private Visibility facilityInfoVisibility;
         private ImageSource logoImage;
         private FrameworkElement reportLogoView;
-        private bool changeDetectionEnabled = true;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -67,24 +66,16 @@ namespace ConfigBase.Controls
         public ImageSource LogoImage => logoImage;
 
         /// <summary>
-        /// True once a property has changed while change detection was on.
-        /// </summary>
-        public bool IsChanged { get; private set; }
-
-        /// <summary>
         /// The preview view bound to this model, created on first use.
         /// </summary>
         public FrameworkElement ReportLogoView => reportLogoView ?? (reportLogoView = new ReportLogoView { DataContext = this });
 
         /// <summary>
-        /// Starts or stops counting changes in IsChanged, which starts again from false. The
-        /// preview follows every change either way.
+        /// Logs the call.
         /// </summary>
         public void EnableChangeDetection(bool enable)
         {
             log.Info("EnableChangeDetection method");
-            changeDetectionEnabled = enable;
-            IsChanged = false;
         }
 
         /// <summary>
@@ -149,7 +140,6 @@ namespace ConfigBase.Controls
             }
 
             field = value;
-            IsChanged |= changeDetectionEnabled;
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
             return true;
         }
