@@ -16,7 +16,7 @@ namespace AudioStarProConfigApp.Utilities
             return new DateTime(2000, 1, 1).Add(
                 new System.TimeSpan(
                     864000000000 * version.Build +        // days
-                    10000000 * version.Revision * 2));    // seconds
+                    10000000L * version.Revision * 2));   // seconds
         }
 
         public static DateTime GetDateFromVersion(Version version)
@@ -25,7 +25,7 @@ namespace AudioStarProConfigApp.Utilities
             return new DateTime(2000, 1, 1).Add(
                 new System.TimeSpan(
                     864000000000 * version.Build +        // days
-                    10000000 * version.Revision * 2));    // seconds
+                    10000000L * version.Revision * 2));   // seconds
         }
     }
 }
