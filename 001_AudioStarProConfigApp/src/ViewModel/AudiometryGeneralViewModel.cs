@@ -235,7 +235,7 @@ namespace AudioStarProConfigApp.ViewModel
             {
                 var newValue = value;
 
-                if (newValue == OutputType.BoneOscillator)
+                if (newValue == OutputType.BoneOscillator || newValue == OutputType.BcForehead)
                 {
                     Channel1Levels = boneChannelLevels;
                     SelectedChannel1Level = boneDefaultLevel;
@@ -250,6 +250,9 @@ namespace AudioStarProConfigApp.ViewModel
                     Channel1Levels = fullChannelLevels;
                 }
 
+                // Config gets the value after the forehead substitution, before the fold below.
+                var configValue = newValue;
+
                 // Whether it came in from config or from the substitution above, BcForehead always
                 // ends up as BoneOscillator in the field. That is the only bone entry in
                 // Channel1Transducers, so the combo box can show it.
@@ -260,10 +263,9 @@ namespace AudioStarProConfigApp.ViewModel
 
                 if (Set(ref selectedChannel1Transducer, newValue))
                 {
-                    // The caller's value is stored, not the folded one, so a BcForehead loaded
-                    // from config is written back unchanged. This happens only when the field
-                    // actually changed.
-                    ActiveConfig.AudTestProtocol.CommonSettings.StartUp.Ch1Output = value;
+                    // The unfolded value is stored, so a BcForehead loaded from config is written
+                    // back unchanged. This happens only when the field actually changed.
+                    ActiveConfig.AudTestProtocol.CommonSettings.StartUp.Ch1Output = configValue;
                 }
             }
         }
@@ -314,7 +316,7 @@ namespace AudioStarProConfigApp.ViewModel
                 // Same rules as SelectedChannel1Transducer, applied to channel 2.
                 var newValue = value;
 
-                if (newValue == OutputType.BoneOscillator)
+                if (newValue == OutputType.BoneOscillator || newValue == OutputType.BcForehead)
                 {
                     Channel2Levels = boneChannelLevels;
                     SelectedChannel2Level = boneDefaultLevel;
@@ -329,6 +331,8 @@ namespace AudioStarProConfigApp.ViewModel
                     Channel2Levels = fullChannelLevels;
                 }
 
+                var configValue = newValue;
+
                 if (newValue == OutputType.BcForehead)
                 {
                     newValue = OutputType.BoneOscillator;
@@ -336,7 +340,7 @@ namespace AudioStarProConfigApp.ViewModel
 
                 if (Set(ref selectedChannel2Transducer, newValue))
                 {
-                    ActiveConfig.AudTestProtocol.CommonSettings.StartUp.Ch2Output = value;
+                    ActiveConfig.AudTestProtocol.CommonSettings.StartUp.Ch2Output = configValue;
                 }
             }
         }
@@ -464,37 +468,39 @@ namespace AudioStarProConfigApp.ViewModel
             get => boneDefault;
 
             // The device setting is written on every call, even when the value has not changed.
-            // Then any channel whose start output is a bone transducer is rewritten to match:
-            // BoneOscillator for mastoid, BcForehead otherwise.
+            // Then any channel whose start output in config is a bone transducer is rewritten to
+            // match: BoneOscillator for mastoid, BcForehead otherwise. Config is read rather than
+            // the channel fields, which still hold the previous configuration during a reload.
             set
             {
                 Set(ref boneDefault, value);
                 ActiveConfig.DeviceSettings.BoneDefault = value;
+                var startUp = ActiveConfig.AudTestProtocol.CommonSettings.StartUp;
 
                 if (value == BoneType.Mastoid)
                 {
-                    if (SelectedChannel1Transducer == OutputType.BoneOscillator ||
-                        SelectedChannel1Transducer == OutputType.BcForehead)
+                    if (startUp.Ch1Output == OutputType.BoneOscillator ||
+                        startUp.Ch1Output == OutputType.BcForehead)
                     {
                         ActiveConfig.AudTestProtocol.CommonSettings.StartUp.Ch1Output = OutputType.BoneOscillator;
                     }
 
-                    if (SelectedChannel2Transducer == OutputType.BoneOscillator ||
-                        SelectedChannel2Transducer == OutputType.BcForehead)
+                    if (startUp.Ch2Output == OutputType.BoneOscillator ||
+                        startUp.Ch2Output == OutputType.BcForehead)
                     {
                         ActiveConfig.AudTestProtocol.CommonSettings.StartUp.Ch2Output = OutputType.BoneOscillator;
                     }
                 }
                 else
                 {
-                    if (SelectedChannel1Transducer == OutputType.BcForehead ||
-                        SelectedChannel1Transducer == OutputType.BoneOscillator)
+                    if (startUp.Ch1Output == OutputType.BcForehead ||
+                        startUp.Ch1Output == OutputType.BoneOscillator)
                     {
                         ActiveConfig.AudTestProtocol.CommonSettings.StartUp.Ch1Output = OutputType.BcForehead;
                     }
 
-                    if (SelectedChannel2Transducer == OutputType.BcForehead ||
-                        SelectedChannel2Transducer == OutputType.BoneOscillator)
+                    if (startUp.Ch2Output == OutputType.BcForehead ||
+                        startUp.Ch2Output == OutputType.BoneOscillator)
                     {
                         ActiveConfig.AudTestProtocol.CommonSettings.StartUp.Ch2Output = OutputType.BcForehead;
                     }
@@ -637,7 +643,7 @@ namespace AudioStarProConfigApp.ViewModel
             if (text.Length > 5)
                 return false;
 
-            if (!double.TryParse(text, out var result))
+            if (!double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var result))
                 return false;
 
             if (text.Length == 5 && result == 0.0)
@@ -680,7 +686,7 @@ namespace AudioStarProConfigApp.ViewModel
             }
 
             double result;
-            if (double.TryParse(text, out result))
+            if (double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result))
             {
                 tb.Text = result < .01 ? (1.0).ToString("F2", System.Globalization.CultureInfo.InvariantCulture) : result.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
                 ptaItem.WeightingFactor = tb.Text;
@@ -731,6 +737,7 @@ namespace AudioStarProConfigApp.ViewModel
             }
 
             Reliability.Move(SelectedReliabilityListIndex, newId);
+            SaveReliability();
             SelectedReliabilityListIndex = newId;
             ReliabilityTextBox.Text = Reliability[newId];
             IsReplaceSelectedReliabilityEnabled = true;
@@ -755,6 +762,7 @@ namespace AudioStarProConfigApp.ViewModel
             }
 
             Reliability.Move(SelectedReliabilityListIndex, newId);
+            SaveReliability();
             SelectedReliabilityListIndex = newId;
             ReliabilityTextBox.Text = Reliability[newId];
             IsReplaceSelectedReliabilityEnabled = true;
@@ -922,7 +930,7 @@ namespace AudioStarProConfigApp.ViewModel
             }
 
             var frequency = tb.Content.ToString().Contains("k")
-                ? Convert.ToDouble(tb.Content.ToString().Replace("k", "")) * 1000.0
+                ? Convert.ToDouble(tb.Content.ToString().Replace("k", ""), System.Globalization.CultureInfo.InvariantCulture) * 1000.0
                 : Convert.ToDouble(tb.Content);
             int freq = (int) frequency;
             PtaItem ptaItem;
@@ -993,7 +1001,7 @@ namespace AudioStarProConfigApp.ViewModel
             }
 
             var frequency = tb.Content.ToString().Contains("k")
-                ? Convert.ToDouble(tb.Content.ToString().Replace("k", "")) * 1000.0
+                ? Convert.ToDouble(tb.Content.ToString().Replace("k", ""), System.Globalization.CultureInfo.InvariantCulture) * 1000.0
                 : Convert.ToDouble(tb.Content);
 
             int freq = (int) frequency;
@@ -1148,14 +1156,16 @@ namespace AudioStarProConfigApp.ViewModel
         {
             log.Info("InitializeChannels method");
             // Order matters here. Setting a bone transducer overwrites the level with
-            // boneDefaultLevel, so each level is read from config only after its transducer has
-            // been set.
+            // boneDefaultLevel, in the field and in config, so each level is taken from config
+            // before its transducer is set and applied only after.
+            var ch1Level = ActiveConfig.AudTestProtocol.ToneSettings.Ch1Default.StandardHzLevel;
+            var ch2Level = ActiveConfig.AudTestProtocol.ToneSettings.Ch2Default.StandardHzLevel;
             SelectedChannel1Transducer = ActiveConfig.AudTestProtocol.CommonSettings.StartUp.Ch1Output;
             SelectedChannel1Routing = ActiveConfig.AudTestProtocol.CommonSettings.StartUp.Ch1Routing;
-            SelectedChannel1Level = ActiveConfig.AudTestProtocol.ToneSettings.Ch1Default.StandardHzLevel;
+            SelectedChannel1Level = ch1Level;
             SelectedChannel2Transducer = ActiveConfig.AudTestProtocol.CommonSettings.StartUp.Ch2Output;
             SelectedChannel2Routing = ActiveConfig.AudTestProtocol.CommonSettings.StartUp.Ch2Routing;
-            SelectedChannel2Level = ActiveConfig.AudTestProtocol.ToneSettings.Ch2Default.StandardHzLevel;
+            SelectedChannel2Level = ch2Level;
         } // StartupChannels
 
         // Overall

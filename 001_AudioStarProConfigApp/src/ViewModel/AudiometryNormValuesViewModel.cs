@@ -1201,12 +1201,12 @@ namespace AudioStarProConfigApp.ViewModel
                 // appearing twice fills only the first matching slot.
                 var i = Config.AudTestProtocol.SpeechSettings.NormCurves.PhoneMultiCurve.IndexOf(item);
 
-                // The new list holds the item objects from Config's list, not copies, so later
-                // edits through the setters change those same objects. Config's list must have at
-                // most ten points: an eleventh gives i of 10, and the indexer throws
-                // ArgumentOutOfRangeException. Slots with no matching point keep the empty default
-                // objects.
-                phoneMultiCurve[i] = item;
+                // The new list holds copies of Config's points, so later edits through the
+                // setters, and the clear step of a later reload, leave Config's objects alone.
+                // Config's list must have at most ten points: an eleventh gives i of 10, and the
+                // indexer throws ArgumentOutOfRangeException. Slots with no matching point keep the
+                // empty default objects.
+                phoneMultiCurve[i] = new XYDataListXYData { X = item.X, Y = item.Y };
 
                 iIndex++;
             }
@@ -1231,7 +1231,7 @@ namespace AudioStarProConfigApp.ViewModel
 
                 var i = Config.AudTestProtocol.SpeechSettings.NormCurves.PhoneSingleCurve.IndexOf(item);
 
-                phoneSingleCurve[i] = item;
+                phoneSingleCurve[i] = new XYDataListXYData { X = item.X, Y = item.Y };
 
                 iIndex++;
             }
@@ -1256,7 +1256,7 @@ namespace AudioStarProConfigApp.ViewModel
 
                 var i = Config.AudTestProtocol.SpeechSettings.NormCurves.FFMultiCurve.IndexOf(item);
 
-                ffMultiCurve[i] = item;
+                ffMultiCurve[i] = new XYDataListXYData { X = item.X, Y = item.Y };
 
                 iIndex++;
             }
@@ -1281,7 +1281,7 @@ namespace AudioStarProConfigApp.ViewModel
 
                 var i = Config.AudTestProtocol.SpeechSettings.NormCurves.FFSingleCurve.IndexOf(item);
 
-                ffSingleCurve[i] = item;
+                ffSingleCurve[i] = new XYDataListXYData { X = item.X, Y = item.Y };
 
                 iIndex++;
             }
