@@ -21,16 +21,16 @@ namespace AudioStarProConfigApp.Helpers
         }
 
         /// <summary>
-        /// A non-null command subscribes to CalendarClosed and null unsubscribes; targets other
-        /// than DatePicker are ignored.
+        /// A command subscribes to CalendarClosed only when there was none before, and null
+        /// unsubscribes; targets other than DatePicker are ignored.
         /// </summary>
         static void OnCalendarClosed(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is DatePicker datePicker)
             {
-                if (e.NewValue != null)
+                if (e.NewValue != null && e.OldValue == null)
                     datePicker.CalendarClosed += datePicker_CalendarClosed;
-                else
+                else if (e.NewValue == null)
                     datePicker.CalendarClosed -= datePicker_CalendarClosed;
             }
         }

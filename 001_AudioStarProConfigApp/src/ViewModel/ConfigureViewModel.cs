@@ -89,6 +89,7 @@ namespace AudioStarProConfigApp.ViewModel
         {
             log.Info("ShowDialog method");
             dialog = null;
+            SelectedLanguage = selectedLanguage;
 
             // The view gets this instance as DataContext so its OK button reaches OkCommand.
             // Owning it by the main window centres it over that window.

@@ -884,6 +884,8 @@ namespace AudioStarProConfigApp.ViewModel
         private void SetTime()
         {
             log.Info("SetTime method");
+            // A reload replaces the timer, so the previous one is stopped first.
+            this.timeTimer?.Stop();
             this.timeTimer = new DispatcherTimer(new TimeSpan(0, 0, 1), DispatcherPriority.Normal, (b, o) =>
                 {
                     var currentTime = DateTime.Now;

@@ -118,8 +118,8 @@ namespace AudioStarProConfigApp.ViewModel
                 if (Set(ref selectedUser, value))
                 {
                     SetUserInfo(selectedUser);
-                    // Follows whether the list has entries, not whether a user is selected.
-                    IsDeleteButtonEnabled = users.Count > 0;
+                    // Delete acts on the selected user, so it needs one.
+                    IsDeleteButtonEnabled = selectedUser != null;
                 }
             }
         }
@@ -301,9 +301,8 @@ namespace AudioStarProConfigApp.ViewModel
         private void OnDeleteUserCommand()
         {
             log.Info("OnDeleteUserCommand method");
-            // Only an explicit false result cancels, so a null result goes ahead with the
-            // deletion; OnClearList, by contrast, acts only on true.
-            if (MessageDialogModel.ShowDialog(Resources.Configuration, Resources.DeleteExaminerConfirmation, Resources.Yes, Resources.No) == false)
+            // Only a true result deletes, as in OnClearList.
+            if (MessageDialogModel.ShowDialog(Resources.Configuration, Resources.DeleteExaminerConfirmation, Resources.Yes, Resources.No) != true)
             {
                 return;
             }
@@ -325,7 +324,9 @@ namespace AudioStarProConfigApp.ViewModel
         public void OnNewUser()
         {
             log.Info("OnNewUser method");
-            // Only the entry fields are reset; neither list changes until OnSaveUser.
+            // The selection and entry fields are reset, so OnSaveUser adds a new user; neither
+            // list changes until then.
+            SelectedUser = null;
             UserName = string.Empty;
             IsAdmin = false;
         }
