@@ -80,6 +80,42 @@ namespace Tests.ConfigBase
         }
 
         [Fact]
+        public void OpenKeepsTheRequestedModeAfterAFailedConnectWhileAuthorizing()
+        {
+            using (var device = new UnpluggedWhileAuthorizing(new Handler(true)))
+            {
+                Assert.True(device.IsOpen);
+                Assert.Equal(RemoteMode.Pc, FolderInstrument.Find().PcControlMode);
+            }
+        }
+
+        [Fact]
+        public void SettingsAreFoundInEachInstrumentsCurrentApplicationFolder()
+        {
+            var other = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            try
+            {
+                using (var device = new Connection(new Handler(true), false))
+                {
+                    Assert.Null(device.ReadSettings());
+                    InstallApplication(this.Folder, "Aud");
+                    Assert.Equal("GsiAudConfiguration", device.ReadSettings()?.DocumentElement.Name);
+                }
+
+                InstallApplication(other, "Other");
+                Environment.SetEnvironmentVariable(FolderInstrument.FolderSetting, other);
+                using (var device = new Connection(new Handler(true), false))
+                {
+                    Assert.Equal("GsiAudConfiguration", device.ReadSettings()?.DocumentElement.Name);
+                }
+            }
+            finally
+            {
+                Directory.Delete(other, true);
+            }
+        }
+
+        [Fact]
         public void LanguageMarkersAreReplacedAndTheHiddenOneWins()
         {
             using (var device = new Connection(new Handler(true), false))
@@ -113,6 +149,18 @@ namespace Tests.ConfigBase
                 Assert.Equal("info", System.Text.Encoding.UTF8.GetString(files[@"\SD\info.txt"]));
             }
         }
+
+        /// <summary>
+        /// Names the application folder in CurrentApplication.txt and puts a settings file there.
+        /// </summary>
+        private static void InstallApplication(string folder, string name)
+        {
+            var app = Path.Combine(folder, "SD", "APP", name);
+            Directory.CreateDirectory(app);
+            var exe = string.Join(Path.DirectorySeparatorChar.ToString(), "", "SD", "APP", name, name + ".exe");
+            File.WriteAllText(Path.Combine(folder, "SD", "APP", "CurrentApplication.txt"), new ShelbyApplications { CurrentApplication = exe }.Serialize());
+            File.WriteAllText(Path.Combine(app, FileNames.DevSettings), new GsiAudConfiguration().Serialize());
+        }
     }
 
     /// <summary>
@@ -123,6 +171,26 @@ namespace Tests.ConfigBase
         public Connection(IAuthorizationHandler authorizer, bool clearPW)
             : base(authorizer, PcControlMode.Pc, true, IxtadorDeviceType.AudioStarPro2, IxtadorDeviceType.AudioStarPro2, clearPW)
         {
+        }
+    }
+
+    /// <summary>
+    /// A connection whose authorization reads the settings while no instrument is attached.
+    /// </summary>
+    internal class UnpluggedWhileAuthorizing : Connection
+    {
+        public UnpluggedWhileAuthorizing(IAuthorizationHandler authorizer)
+            : base(authorizer, false)
+        {
+        }
+
+        protected override bool Authorize()
+        {
+            var folder = Environment.GetEnvironmentVariable(FolderInstrument.FolderSetting);
+            Environment.SetEnvironmentVariable(FolderInstrument.FolderSetting, null);
+            var authorized = base.Authorize();
+            Environment.SetEnvironmentVariable(FolderInstrument.FolderSetting, folder);
+            return authorized;
         }
     }
 

@@ -568,9 +568,9 @@ namespace ConfigBase.Device
 	            return fileNames.ToArray();
 
 	        DeviceDiagnosticsResponse diagnosticsResponse;
-	        // Assumes the response deserializes; a failed deserialize would leave
-	        // diagnosticsResponse unusable in the loop below.
-	        DeviceDiagnosticsResponse.Deserialize(diagExport.GetDeviceDiagnostics(), out diagnosticsResponse);
+	        // A response that fails to deserialize gives no file names.
+	        if (!DeviceDiagnosticsResponse.Deserialize(diagExport.GetDeviceDiagnostics(), out diagnosticsResponse))
+	            return fileNames.ToArray();
 
 	        foreach (var diag in diagnosticsResponse.DiagnosticExports)
 	        {
@@ -864,13 +864,12 @@ namespace ConfigBase.Device
             lock (hardwareSyncLock)
 			{
                 log.Info("Close connection to device");
-                // Clear mode
-				controlMode = PcControlMode.RemoteControlled;
+                // Clear mode; the requested mode is kept for a later Open.
 				if (deviceControlMode != null)
 				{
 					try
 					{
-						deviceControlMode.PcControlMode = controlMode;
+						deviceControlMode.PcControlMode = PcControlMode.RemoteControlled;
 					}
 					catch( Exception ex)
 					{

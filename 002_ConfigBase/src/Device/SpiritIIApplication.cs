@@ -18,6 +18,7 @@ namespace ConfigBase.Device
 
         private static string currentApplicationPath = string.Empty;
         private static ShelbyApplications applications = null;
+        private static IFileHandler applicationsFileHandler = null;
 
         /// <summary>
         /// Gets just the path to the current application
@@ -44,9 +45,8 @@ namespace ConfigBase.Device
         /// </summary>
         public static ShelbyApplications GetApplications(IFileHandler fh)
         {
-            // The cache is filled only once, so a failed or empty read is cached too and the file
-            // is not read again later.
-            if (applications == null) 
+            // Only a successful read is cached, and only for the file handler it came from.
+            if (applications == null || applicationsFileHandler != fh)
             {
                 try
                 {
@@ -58,8 +58,7 @@ namespace ConfigBase.Device
                     if (dataFile == null || dataFile.Length == 0)
                     {
                         log.Warn("Unable to read current application from application file");
-                        applications = new ShelbyApplications();
-                        return applications;
+                        return new ShelbyApplications();
                     }
 
                     XmlDocument appXmlDoc = new XmlDocument();
@@ -71,15 +70,16 @@ namespace ConfigBase.Device
                         mstrm.Position = 0;
                         appXmlDoc.Load(mstrm);
                         // Parsing into XmlDocument first makes malformed XML fail here, and the
-                        // catch below then caches an empty object.
+                        // catch below then returns an empty object.
                         applications = ShelbyApplications.Deserialize(appXmlDoc.OuterXml);
+                        applicationsFileHandler = fh;
                     }
 
                 }
                 catch (Exception ex)
                 {
                     log.Error(ex, "Failed GetApplications ");
-                    applications = new ShelbyApplications();
+                    return new ShelbyApplications();
                 }
             }
 
