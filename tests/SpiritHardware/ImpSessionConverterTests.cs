@@ -29,6 +29,15 @@ namespace Tests.SpiritHardware
             Assert.Equal(type == "Etf3" ? "TestData" : null, measured["XYDataOrigin"]?.InnerText);
         }
 
+        [Fact]
+        public void Etf3RoundsYAsItRoundsX()
+        {
+            var point = ImpSessionConverter.Convert(Session("Etf3", Measured(1.234567, 2.345678))).SelectSingleNode("Data/RecordedData/Measured/Measurement/XYZData");
+
+            Assert.Equal("1.2346", point["X"].InnerText);
+            Assert.Equal("2.3457", point["Y"].InnerText);
+        }
+
         [Theory]
         [InlineData("ReflexGrowth", "1000", "90", "0 0,0 1,0 2,1 0,1 1,1 2")]
         [InlineData("ReflexFixedIntensity", "1000", "90", "0 0,0 1")]
@@ -46,6 +55,22 @@ namespace Tests.SpiritHardware
             Assert.Equal(cells, string.Join(",", all.Select(m => m["Row"].InnerText + " " + m["Col"].InnerText)));
             Assert.Equal("100.5", test.SelectSingleNode("Measured/Measurement/XYData").InnerText);
             Assert.Single(all, m => m["ReflexDetected"] == null);
+        }
+
+        [Fact]
+        public void AnAlreadyDecodedReflexTakesItsCellOnTheGrid()
+        {
+            const string SubReflex = "<SubReflex><Stimulus>{0}</Stimulus><StartLevel>80</StartLevel><StopLevel>100</StopLevel></SubReflex>";
+            const string Node = "<Measured><XYDataOrigin>TestData</XYDataOrigin><EarSide>Right</EarSide><Stimulus>1000</Stimulus><Level>{0}</Level><Output>Ipsi</Output><ProbeToneFrequency>226</ProbeToneFrequency>{1}</Measured>";
+            var settings = "<Settings><ReflexGrowth><LevelIncrease>10</LevelIncrease></ReflexGrowth>" + string.Format(SubReflex, 1000) + string.Format(SubReflex, 2000) + "</Settings><Calculated/>";
+            var decoded = string.Format(Node, 80, "<Measurement><XYData>10</XYData></Measurement>");
+            var encoded = string.Format(Node, 90, "<MeasurementBase64>" + Base64(0.01, 0.5) + "</MeasurementBase64>");
+
+            var test = ImpSessionConverter.Convert(Session("ReflexGrowth", settings + decoded + encoded)).SelectSingleNode("Data/RecordedData");
+            var all = test.SelectNodes("Measured").Cast<XmlElement>().ToList();
+
+            Assert.Equal("0 0,0 1,0 2,1 0,1 1,1 2", string.Join(",", all.Select(m => m["Row"].InnerText + " " + m["Col"].InnerText)));
+            Assert.Equal(2, all.Count(m => m["ReflexDetected"] == null));
         }
 
         private static string Base64(params double[] values) => Convert.ToBase64String(values.SelectMany(BitConverter.GetBytes).ToArray());

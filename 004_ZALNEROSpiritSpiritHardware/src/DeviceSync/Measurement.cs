@@ -16,9 +16,7 @@ namespace ZALNERO.Spirit.SpiritHardware.DeviceSync
             // read from the stream.
             var xydata = measured.AddElement("XYZData");
             xydata.WriteValue("X", XmlConvert.ToString(Math.Round(tymPoint.X*xScale, 4)));
-            // When Z is omitted, Y is written unscaled and unrounded; yScale only applies to
-            // three-value points.
-            xydata.WriteValue("Y", XmlConvert.ToString(omitZ ? tymPoint.Y : Math.Round(tymPoint.Y*yScale, 4)));
+            xydata.WriteValue("Y", XmlConvert.ToString(Math.Round(tymPoint.Y*yScale, 4)));
             if (!omitZ)
             {
                 xydata.WriteValue("Z", XmlConvert.ToString(Math.Round(tymPoint.Z*zScale, 4)));
@@ -241,8 +239,8 @@ namespace ZALNERO.Spirit.SpiritHardware.DeviceSync
                     measured.WriteValue("Row", row);
                     measured.WriteValue("Col", col);
 
-                    // The cursor only advances past a node that is decoded here; nodes that
-                    // already hold a Measurement keep their cell for the next node.
+                    // Only a node without a Measurement is decoded here; the cursor advances past
+                    // every node.
                     if (XmlHelper.SelectSingleNode(measured, "Measurement") == null)
                     {
                         var measurementNode = XmlHelper.SelectSingleNode(measured, "MeasurementBase64");
@@ -267,16 +265,16 @@ namespace ZALNERO.Spirit.SpiritHardware.DeviceSync
                             }
                         }
                         measurementNode.Remove();
+                    }
 
-                        col++;
-                        if (col >= reflexMeasurementCount)
-                        {
-                            row++;
-                            col = 0;
+                    col++;
+                    if (col >= reflexMeasurementCount)
+                    {
+                        row++;
+                        col = 0;
 
-                            if (row == reflexCount)
-                                break;
-                        }
+                        if (row == reflexCount)
+                            break;
                     }
                 }
 
