@@ -459,8 +459,9 @@ namespace AudioStarProConfigApp.ViewModel
     public void OnEnterWordLimitCommand(TextBox tb)
     {
       log.Info("OnEnterWordLimitCommand method");
-      // The match ignores case. If the typed text matches an entry, it overwrites the selected
-      // slot instead of being appended. New text is appended only while under the five-entry cap.
+      // The match ignores case. If the typed text matches an entry, it overwrites that entry in
+      // place instead of being appended, also when nothing is selected after the new-entry
+      // command. New text is appended only while under the five-entry cap.
       var existing = AutoPlayWordLimits.FirstOrDefault(f => f.ToLower().Equals(tb.Text.ToLower()));
 
       if (string.IsNullOrEmpty(tb.Text))
@@ -470,7 +471,7 @@ namespace AudioStarProConfigApp.ViewModel
 
       if (existing != null)
       {
-        AutoPlayWordLimits[SelectedWordLimitListIndex] = tb.Text;
+        AutoPlayWordLimits[AutoPlayWordLimits.IndexOf(existing)] = tb.Text;
       }
       else
       {
@@ -665,25 +666,33 @@ namespace AudioStarProConfigApp.ViewModel
       if (Config.AudTestProtocol.SpeechSettings.AutoAdvanceWordList)
       {
         IsAutoAdvWlfEnabled = true;
+        IsAutoAdvWlfDisabled = false;
       }
       else
       {
         IsAutoAdvWlfDisabled = true;
+        IsAutoAdvWlfEnabled = false;
       }
 
       //SpeechView
       if (Config.AudTestProtocol.SpeechSettings.ViewMode == SpeechViewModeType.Graph)
       {
         IsGraph = true;
+        IsTable = false;
       }
       else
       {
         IsTable = true;
+        IsGraph = false;
       }
 
       if (!Config.AudTestProtocol.SpeechSettings.AutoAdvanceOnScore)
       {
         IsDisabled = true;
+      }
+      else
+      {
+        IsDisabled = false;
       }
 
       SetSpeechSource(Config.AudTestProtocol.SpeechSettings.Source);
@@ -709,11 +718,11 @@ namespace AudioStarProConfigApp.ViewModel
         : Config.AudTestProtocol.SpeechSettings.SpeechWaveSettings.SpeechWordLimits.Split(',')
       );
       var selectedLimit = Config.AudTestProtocol.SpeechSettings.SpeechWaveSettings.SpeechWordLimit;
+      // The field is first set to an index no list gives, so the setter refreshes the text box and
+      // the buttons for the new list even when the index is unchanged.
+      selectedWordLimitListIndex = -2;
       // A stored limit missing from the list gives -1, which clears the text box and selection.
       SelectedWordLimitListIndex = AutoPlayWordLimits.IndexOf(selectedLimit);
-      // Recomputed here because the index setter skips its button update when the index is
-      // unchanged.
-      IsButtonUpEnabled = SelectedWordLimitListIndex > 1;
 
       // Integer division drops the remainder, so 2500 ms loads as 2.
       SelectedTimeOut = Config.AudTestProtocol.SpeechSettings.SpeechWaveSettings.MsWaitForAnswer / 1000;

@@ -158,7 +158,7 @@ namespace AudioStarProConfigApp.ViewModel
 
 			public override bool Equals(object obj)
 			{
-				var other = (FrequencyItem) obj;
+				var other = obj as FrequencyItem;
 				if(other != null)
 					return Frequency == other.Frequency && Id == other.Id;
 				else

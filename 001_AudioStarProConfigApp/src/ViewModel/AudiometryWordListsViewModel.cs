@@ -196,10 +196,10 @@ namespace AudioStarProConfigApp.ViewModel
                     // A null CD clears the checks but leaves the enabled states as they were.
                     if (selectedCdItem == null) return;
 
-                    // "quicksin" must be the whole name, case-insensitive, while "bkb-sin" may
-                    // appear anywhere in it. Either one disables every test box and makes
+                    // "quicksin" or "bkb-sin" may appear anywhere in the name, case-insensitive, as
+                    // in GetTestTypeNotRequired. Either one disables every test box and makes
                     // favourites be added with no test type.
-                    if (selectedCdItem.ToLower().Equals("quicksin") || selectedCdItem.ToLower().Contains("bkb-sin"))
+                    if (selectedCdItem.ToLower().Contains("quicksin") || selectedCdItem.ToLower().Contains("bkb-sin"))
                     {
                         IsSrtEnabled = IsSdtEnabled = IsWrsEnabled = IsWrtEnabled = IsCAPDEnabled = IsSrsEnabled = IsMclEnabled = IsUclEnabled = false;
                         doesNotRequireTest = true;
@@ -420,7 +420,7 @@ namespace AudioStarProConfigApp.ViewModel
             SelectedInternalWordLists = new ObservableCollection<string>(obj.Cast<string>().ToList());
         }
 
-        private void OnDeleteSelectedInternalWordlistsCommand()
+        private async void OnDeleteSelectedInternalWordlistsCommand()
         {
             log.Info("OnDeleteSelectedInternalWordlistsCommand method");
             // Nothing happens until a selection has been reported by the command above.
@@ -440,17 +440,18 @@ namespace AudioStarProConfigApp.ViewModel
                 }
 
                 App.ConfigEventAggregator.Publish(new StartOperation(null));
-                // The device work runs off the UI thread and is not awaited. The UI learns the
-                // result only through StopOperation.
-                System.Threading.Tasks.Task.Run(() =>
+                // The device work runs off the UI thread and is awaited. The UI learns the result
+                // through StopOperation, and the task returns whether the folders were deleted.
+                bool deleted = await System.Threading.Tasks.Task.Run(() =>
                 {
-                    // These are the default completion args (silent success). They are replaced
-                    // only when the device could not be opened.
+                    // These are the default completion args (could not connect). They are
+                    // replaced by a silent success only when the folders were deleted, and by
+                    // the access denied message when authorization was refused.
                     MessageEventArgs completionEventArgs = new MessageEventArgs
                     {
-                        Message = "",
-                        Successful = true,
-                        ShowMessage = false
+                        Message = GsiConfigurationResources.Properties.Resources.CouldNotConnectPhrase,
+                        Successful = false,
+                        ShowMessage = true
                     };
 
                     try
@@ -495,6 +496,12 @@ namespace AudioStarProConfigApp.ViewModel
                                 else
                                 {
                                     instrument.DeleteSoundFileFolders(selectedWordLists);
+                                    completionEventArgs = new MessageEventArgs
+                                    {
+                                        Message = "",
+                                        Successful = true,
+                                        ShowMessage = false
+                                    };
                                 }
                             });
                         }
@@ -506,16 +513,20 @@ namespace AudioStarProConfigApp.ViewModel
                     finally
                     {
                         // StopOperation is always published, even after an exception, so the
-                        // start/stop pair stays balanced. After an exception it still carries the
-                        // default silent, successful args, because the catch only logs.
+                        // start/stop pair stays balanced. After an exception it carries the
+                        // default could not connect args, because the catch only logs.
                         App.ConfigEventAggregator.Publish(new StopOperation
                         {
                             MessageEventArgs = completionEventArgs
                         });
                     }
+
+                    return completionEventArgs.Successful;
                 });
-                // This runs right after the task starts, without waiting for it, so the screen
-                // lists and favourites change whatever the device outcome is.
+                // The screen lists and favourites change only when the device deleted the
+                // folders.
+                if (!deleted) return;
+
                 InternalWordLists = new ObservableCollection<string>(InternalWordLists.Except(selectedWordLists));
 
                 // SelectedFavorites is cleared and refilled with every favourite whose CD is a
