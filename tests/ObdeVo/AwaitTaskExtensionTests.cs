@@ -24,7 +24,7 @@ namespace Tests.ObdeVo
             var slowResult = slow.ContinueWith(task => 1);
             var watch = Stopwatch.StartNew();
 
-            slow.Await(100);
+            Assert.Throws<TimeoutException>(() => slow.Await(100));
             Assert.Throws<TimeoutException>(() => slowResult.AwaitResult(TimeSpan.FromMilliseconds(100)));
 
             Assert.True(watch.ElapsedMilliseconds < 5000);

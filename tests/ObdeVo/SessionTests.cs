@@ -76,8 +76,10 @@ namespace Tests.ObdeVo
             session.Lock();
 
             Assert.False(session.Add(new Test()));
+            Assert.False(session.Add(new GeneralSessionInfo()));
             session.CreationDate = created.AddDays(1);
             Assert.Empty(session.Tests);
+            Assert.Null(session.FindSessionInfo<GeneralSessionInfo>());
             Assert.Equal(created, session.CreationDate);
 
             session.Unlock();

@@ -165,16 +165,6 @@ namespace ValbeLia.ObdeVo.Configurations
             };
 
             CtorHelper(new DelegateValueChooser<ITextSettings>(initializer), null);
-            // After construction the freshly created properties are replaced by the other
-            // instance's property objects, so both instances share the same DefaultedProperty
-            // references from here on. A change made through either instance is then seen by both,
-            // and the factory-created properties from the helper call are discarded.
-            FontFamilyProperty = other.FontFamilyProperty;
-            FontSizeProperty = other.FontSizeProperty;
-            HorizontalAlignmentProperty = other.HorizontalAlignmentProperty;
-            BoldProperty = other.BoldProperty;
-            ItalicProperty = other.ItalicProperty;
-            UnderlinedProperty = other.UnderlinedProperty;
         }
 
         /// <summary>
@@ -194,9 +184,8 @@ namespace ValbeLia.ObdeVo.Configurations
                 Underlined = other.Underlined
             };
 
-            // The provider is passed under the ValueProvider key, and the helper casts whatever it
-            // finds there to TextSettings. Passing any other IValueProvider implementation
-            // therefore throws InvalidCastException during construction.
+            // The provider is passed under the ValueProvider key and used as each property's
+            // default source.
             CtorHelper(new DelegateValueChooser<ITextSettings>(initializer), new Dictionary<string, object>
             {
                 { ValueProvider, valueProvider }
@@ -246,9 +235,9 @@ namespace ValbeLia.ObdeVo.Configurations
 
             // When both entries are present, the ValueProvider entry wins, because each property
             // below is given valueProvider ?? otherSettings.
-            TextSettings valueProvider = initializer == null ? 
+            IValueProvider valueProvider = initializer == null ? 
                 null : 
-                !initializer.ContainsKey(ValueProvider) ? null : (TextSettings)initializer[ValueProvider];
+                !initializer.ContainsKey(ValueProvider) ? null : (IValueProvider)initializer[ValueProvider];
             
             // The factory must exist before any property is created, and it routes property-change
             // events to this instance's notification method.

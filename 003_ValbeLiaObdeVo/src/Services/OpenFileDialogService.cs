@@ -18,6 +18,7 @@ namespace ValbeLia.ObdeVo.Services
                 FileName = FileName,
                 DefaultExt = DefaultExt,
                 Filter = Filter,
+                FilterIndex = FilterIndex,
                 InitialDirectory = InitialDirectory,
             };
 

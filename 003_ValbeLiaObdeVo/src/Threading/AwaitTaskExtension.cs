@@ -38,7 +38,10 @@ namespace ValbeLia.ObdeVo.Threading
         {
             try
             {
-                task.Wait(timeout);
+                if (!task.Wait(timeout))
+                {
+                    throw new TimeoutException();
+                }
             }
             catch (AggregateException ae)
             {
@@ -51,7 +54,10 @@ namespace ValbeLia.ObdeVo.Threading
         {
             try
             {
-                task.Wait(millisecondsTimeout);
+                if (!task.Wait(millisecondsTimeout))
+                {
+                    throw new TimeoutException();
+                }
             }
             catch (AggregateException ae)
             {
@@ -64,7 +70,10 @@ namespace ValbeLia.ObdeVo.Threading
         {
             try
             {
-                task.Wait(millisecondsTimeout, cancellationToken);
+                if (!task.Wait(millisecondsTimeout, cancellationToken))
+                {
+                    throw new TimeoutException();
+                }
             }
             catch (AggregateException ae)
             {

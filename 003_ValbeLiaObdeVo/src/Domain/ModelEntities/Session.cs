@@ -853,9 +853,10 @@ public List<TType> FindTests<TType>(Predicate<TType> predicate = null)
 /// </summary>
 public bool Add(ISessionInfo sessionInfoToAdd)
 {
-    // Adding session infos does not check IsEditable, unlike Remove; a same-kind info is replaced
-    // by the new one.
+    // A locked or otherwise read-only session rejects adds, as Remove does; a same-kind info is
+    // replaced by the new one.
     if (sessionInfoToAdd == null
+        || !IsEditable
         || this.sessionInfos.Contains(sessionInfoToAdd, new ReferenceComparer<ISessionInfo>()))
     {
         return false;
