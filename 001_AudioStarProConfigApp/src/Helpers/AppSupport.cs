@@ -440,6 +440,9 @@ namespace AudioStarProConfigApp.Helpers
 	        // Without a file handler nothing at all is written, not even language or clock.
 	        if (fileHandler == null)
 	        {
+	            Instance.CompletionEventArgs.Successful = false;
+	            Instance.CompletionEventArgs.Message = Resources.SaveConfigFileError;
+	            Instance.CompletionEventArgs.ShowMessage = true;
 	            log.Error("SaveConfigToDevice Failed to Get Interface");
 				return;
 	        }
@@ -511,6 +514,10 @@ namespace AudioStarProConfigApp.Helpers
 		    var fileHandler = device.GetInterface<IFileHandler>();
             if (fileHandler == null)
             {
+                Instance.CompletionEventArgs.Successful = false;
+                Instance.CompletionEventArgs.Message =
+                    Resources.ErrorConfigFileExistsPhrase;
+                Instance.CompletionEventArgs.ShowMessage = true;
                 log.Error("ReadConfigFromDevice Failed to Get Interface");
                 return;
             }
@@ -603,13 +610,16 @@ namespace AudioStarProConfigApp.Helpers
 		/// <summary>
 		/// Load config
 		/// </summary>
-		/// <param name="path">File name</param>
+		/// <param name="path">Configuration XML; XML that does not parse throws and nothing is changed</param>
 		public static void LoadConfig(string path)
 		{
 		    log.Info("LoadConfig method");
 			// Read AudioStar Pro configuration
 			GsiAudConfiguration configuration;
-			GsiAudConfiguration.Deserialize(path, out configuration);
+			if (!GsiAudConfiguration.Deserialize(path, out configuration))
+			{
+				throw new InvalidDataException("LoadConfig could not parse the configuration");
+			}
 			GsiAudConfiguration.Deserialize(path, out var activeConfiguration);
 			GsiAudConfiguration.Deserialize(path, out var original);
 
@@ -754,6 +764,7 @@ namespace AudioStarProConfigApp.Helpers
 						var image = new Bitmap(Instance.ActiveConfig.Facility.LogoPath);
 						var imageConverter = new ImageConverter();
 						byte[] imageBytes = (byte[]) imageConverter.ConvertTo(image, typeof(byte[]));
+						image.Dispose();
 
 						// Add facility logo
 						files.Add(logoOriginalFilePath, imageBytes);

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
@@ -24,7 +25,19 @@ namespace AudioStarProConfigApp.Utilities
         {
             if (backgroundAction != null)
             {
-                BackgroundWorker worker = CreateWorker(backgroundAction);
+                // The action's exception is kept here and thrown to the caller once the wait ends.
+                Exception error = null;
+                BackgroundWorker worker = CreateWorker(d =>
+                {
+                    try
+                    {
+                        backgroundAction(d);
+                    }
+                    catch (Exception e)
+                    {
+                        error = e;
+                    }
+                });
                 if (worker != null)
                 {
                     worker.RunWorkerAsync();
@@ -34,6 +47,11 @@ namespace AudioStarProConfigApp.Utilities
                     while (worker.IsBusy)
                     {
                         Thread.Sleep(10);
+                    }
+
+                    if (error != null)
+                    {
+                        ExceptionDispatchInfo.Capture(error).Throw();
                     }
                 }
             }
@@ -51,11 +69,18 @@ namespace AudioStarProConfigApp.Utilities
                 // caller's dispatcher, not one created for the pool thread.
                 Dispatcher myDisp = Dispatcher.CurrentDispatcher;
 
-                // BackgroundWorker catches exceptions thrown in DoWork. With no RunWorkerCompleted
-                // handler, a failing action is not reported to the caller.
+                // BackgroundWorker catches exceptions thrown in DoWork. RunWorkerCompleted throws
+                // them again on the caller's context.
                 worker.DoWork += (s, e) =>
                 {
                     backgroundAction(myDisp);
+                };
+                worker.RunWorkerCompleted += (s, e) =>
+                {
+                    if (e.Error != null)
+                    {
+                        ExceptionDispatchInfo.Capture(e.Error).Throw();
+                    }
                 };
             }
 

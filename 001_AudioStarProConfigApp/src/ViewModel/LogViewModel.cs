@@ -231,6 +231,10 @@ namespace AudioStarProConfigApp.ViewModel
                             if (device.IsOpen)
                             {
                                 cbLog.SaveDeviceLogFiles(device, saveDlg.FileName, AppSupport.Instance.CompletionEventArgs, ref files);
+                                if (!AppSupport.Instance.CompletionEventArgs.Successful)
+                                {
+                                    saveDeviceLogFilesFailed = true;
+                                }
                             }
                             else
                             {
@@ -247,8 +251,18 @@ namespace AudioStarProConfigApp.ViewModel
                     }
 
                     // The zip is written whatever the two steps reported, so a partial set of logs
-                    // is still saved.
-                    cbLog.CreateIONICZipFile(saveDlg.FileName, files);
+                    // is still saved. A zip that cannot be written saves nothing, so both steps
+                    // count as failed.
+                    try
+                    {
+                        cbLog.CreateIONICZipFile(saveDlg.FileName, files);
+                    }
+                    catch (Exception ex)
+                    {
+                        savePcLogFilesFailed = true;
+                        saveDeviceLogFilesFailed = true;
+                        log.Info("Save log zip file failed, " + ex.Message);
+                    }
 
                     // There are four outcomes: both succeeded, both failed, only the device failed
                     // (FailedToRetrieveFilesFromDevice2), or only the PC failed

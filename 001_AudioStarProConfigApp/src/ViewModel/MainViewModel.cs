@@ -345,7 +345,7 @@ namespace AudioStarProConfigApp.ViewModel
 
                     // The extracted list is expected under the archive's name with ".xml", e.g.
                     // "Lists.gsi" becomes "...\WaveFiles\Lists.xml".
-                    zipFilePAth = zipFilePAth.Replace(".gsi", ".xml");
+                    zipFilePAth = Path.ChangeExtension(zipFilePAth, ".xml");
                     doc.Load(zipFilePAth);
                     LoadSpeechList(doc, cdName.Remove(cdName.Length - 4, 4));
                 }
@@ -788,7 +788,6 @@ namespace AudioStarProConfigApp.ViewModel
                 GsiAudConfiguration.Deserialize(strSetting, out var configuration);
 
                 var isAllowed = false;
-                AppSupport.Instance.FileName = openFileDialog.SafeFileName;
                 // With no authorization handler registered, the file is accepted without a check.
                 if (AppSupport.Instance.AuthorizationHandler != null)
                 {
@@ -836,6 +835,7 @@ namespace AudioStarProConfigApp.ViewModel
                     }
 
                     AppSupport.LoadConfig(strSetting);
+                    AppSupport.Instance.FileName = openFileDialog.SafeFileName;
 
                     var n = Path.GetFileNameWithoutExtension(Path.GetFileName(AppSupport.Instance.FileName));
                     Title = AppSupport.Instance.IsAsp ? $"{AppSupport.AspTitle} - {n}" : $"{AppSupport.PelloTitle} - {n}";
@@ -960,6 +960,7 @@ namespace AudioStarProConfigApp.ViewModel
                 {
                     if (IsEnabled)
                     {
+                        timer.Stop();
                         return;
                     }
                     ProgressWithMessageViewModel.Visibility = Visibility.Visible;
