@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Reflection;
 using System.Threading;
 using AudioStarProConfigApp.Utilities;
 using Xunit;
@@ -12,8 +11,7 @@ namespace Tests.App
         [Fact]
         public void RunThrowsWhatTheActionThrew()
         {
-            var e = Assert.Throws<TargetInvocationException>(() => Call("Run", d => throw new InvalidOperationException()));
-            Assert.IsType<InvalidOperationException>(e.InnerException);
+            Assert.Throws<InvalidOperationException>(() => ThreadingHelper.Run(d => throw new InvalidOperationException()));
         }
 
         [Fact]
@@ -24,7 +22,7 @@ namespace Tests.App
             SynchronizationContext.SetSynchronizationContext(context);
             try
             {
-                Call("RunAsync", d => throw new InvalidOperationException());
+                ThreadingHelper.RunAsync(d => throw new InvalidOperationException());
                 Assert.True(context.Posted.TryTake(out var completed, 10000));
                 Assert.Throws<InvalidOperationException>(completed);
             }
@@ -32,15 +30,6 @@ namespace Tests.App
             {
                 SynchronizationContext.SetSynchronizationContext(saved);
             }
-        }
-
-        /// <summary>
-        /// The tests do not reference WindowsBase, so the Action&lt;Dispatcher&gt; parameter is
-        /// given an Action&lt;object&gt; through reflection.
-        /// </summary>
-        private static void Call(string method, Action<object> action)
-        {
-            typeof(ThreadingHelper).GetMethod(method).Invoke(null, new object[] { action });
         }
 
         /// <summary>

@@ -459,9 +459,9 @@ namespace AudioStarProConfigApp.ViewModel
     public void OnEnterWordLimitCommand(TextBox tb)
     {
       log.Info("OnEnterWordLimitCommand method");
-      // The match ignores case. If the typed text matches an entry, it overwrites that entry in
-      // place instead of being appended, also when nothing is selected after the new-entry
-      // command. New text is appended only while under the five-entry cap.
+      // The match ignores case. If the typed text matches an entry, it overwrites the selected
+      // slot, or the matching entry when nothing is selected, instead of being appended. New text
+      // is appended only while under the five-entry cap.
       var existing = AutoPlayWordLimits.FirstOrDefault(f => f.ToLower().Equals(tb.Text.ToLower()));
 
       if (string.IsNullOrEmpty(tb.Text))
@@ -471,7 +471,7 @@ namespace AudioStarProConfigApp.ViewModel
 
       if (existing != null)
       {
-        AutoPlayWordLimits[AutoPlayWordLimits.IndexOf(existing)] = tb.Text;
+        AutoPlayWordLimits[SelectedWordLimitListIndex < 0 ? AutoPlayWordLimits.IndexOf(existing) : SelectedWordLimitListIndex] = tb.Text;
       }
       else
       {

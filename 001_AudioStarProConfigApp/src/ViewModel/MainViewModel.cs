@@ -788,6 +788,7 @@ namespace AudioStarProConfigApp.ViewModel
                 GsiAudConfiguration.Deserialize(strSetting, out var configuration);
 
                 var isAllowed = false;
+                AppSupport.Instance.FileName = openFileDialog.SafeFileName;
                 // With no authorization handler registered, the file is accepted without a check.
                 if (AppSupport.Instance.AuthorizationHandler != null)
                 {
@@ -835,7 +836,6 @@ namespace AudioStarProConfigApp.ViewModel
                     }
 
                     AppSupport.LoadConfig(strSetting);
-                    AppSupport.Instance.FileName = openFileDialog.SafeFileName;
 
                     var n = Path.GetFileNameWithoutExtension(Path.GetFileName(AppSupport.Instance.FileName));
                     Title = AppSupport.Instance.IsAsp ? $"{AppSupport.AspTitle} - {n}" : $"{AppSupport.PelloTitle} - {n}";

@@ -165,6 +165,13 @@ namespace ValbeLia.ObdeVo.Configurations
             };
 
             CtorHelper(new DelegateValueChooser<ITextSettings>(initializer), null);
+            // The properties stay this instance's own; only the other's use-default flags are taken.
+            FontFamilyProperty.UseDefault = other.FontFamilyProperty.UseDefault;
+            FontSizeProperty.UseDefault = other.FontSizeProperty.UseDefault;
+            HorizontalAlignmentProperty.UseDefault = other.HorizontalAlignmentProperty.UseDefault;
+            BoldProperty.UseDefault = other.BoldProperty.UseDefault;
+            ItalicProperty.UseDefault = other.ItalicProperty.UseDefault;
+            UnderlinedProperty.UseDefault = other.UnderlinedProperty.UseDefault;
         }
 
         /// <summary>
